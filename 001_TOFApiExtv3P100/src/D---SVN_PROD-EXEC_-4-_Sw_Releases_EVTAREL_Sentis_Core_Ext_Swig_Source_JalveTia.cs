@@ -490,12 +490,12 @@ namespace JalveTia
                 case DeviceType.SentisTofM100:
                 case DeviceType.Argos3dP320:
                 case DeviceType.Argos3dP510SKT:
-                case DeviceType.BtaEthLib:
+                case DeviceType.BtaEthLibDevice:
                     return "BtaEth.dll";
 
                 case DeviceType.TimUp19kS3Spartan6:
                 case DeviceType.Argos3dP100:
-                case DeviceType.BtaP100Lib:
+                case DeviceType.BtaP100LibDevice:
                     return "BtaP100.dll";
 
                 case DeviceType.TimUpOPT8140:
@@ -503,7 +503,7 @@ namespace JalveTia
                     return "BtaUvc.dll";
 
                 case DeviceType.EPC610TofModule:
-                case DeviceType.BtaUartLib:
+                case DeviceType.BtaUartLibDevice:
                     return "BtaUart.dll";
 
                 case DeviceType.BtaStreamLib:
@@ -725,7 +725,7 @@ namespace JalveTia
             }
             else
             {
-                deviceType = DeviceType.Undefined;
+                deviceType = DeviceType.none;
 
                 if (infoEvent != null)
                 {

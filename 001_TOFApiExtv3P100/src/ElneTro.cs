@@ -10,6 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Communication.IO.Tools;
+using Statistics = JalveTia.Statistics;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -1135,10 +1136,10 @@ namespace ElneTro
             List<List<double>> stdDeviations = new List<List<double>>();
             foreach (Statistics statistics in statistics_)
             {
-                List<double> average = statistics.GetAverage();
-                averages.Add(average);
+                List<float> average = statistics.GetAverage();
+                averages.Add(average.ConvertAll(v => (double)v));
                 if (average.Count > 0)
-                    stdDeviations.Add(statistics.GetStdDeviation(average));
+                    stdDeviations.Add(statistics.GetStdDeviation(average).ConvertAll(v => (double)v));
                 else
                     stdDeviations.Add(new List<double>());
             }

@@ -1546,7 +1546,7 @@ namespace JalveTia {
       uint deviceTypesLen = (uint)deviceTypes.Length;
 
       btaEthSupportedDeviceTypes_ = new List<DeviceType>();
-      btaEthSupportedDeviceTypes_.Add(DeviceType.BtaEthLib);
+      btaEthSupportedDeviceTypes_.Add(DeviceType.BtaEthLibDevice);
       try {
         status = BTAETHgetVersion(ref verMaj, ref verMin, ref verNonFun, IntPtr.Zero, 0, deviceTypes, ref deviceTypesLen);
         if (status == Status.Ok) {
@@ -1559,7 +1559,7 @@ namespace JalveTia {
       }
 
       btaP100SupportedDeviceTypes_ = new List<DeviceType>();
-      btaP100SupportedDeviceTypes_.Add(DeviceType.BtaP100Lib);
+      btaP100SupportedDeviceTypes_.Add(DeviceType.BtaP100LibDevice);
       deviceTypesLen = (uint)deviceTypes.Length;
       try {
         status = BTAP100getVersion(ref verMaj, ref verMin, ref verNonFun, IntPtr.Zero, 0, deviceTypes, ref deviceTypesLen);
@@ -1573,7 +1573,7 @@ namespace JalveTia {
       }
 
       btaUartSupportedDeviceTypes_ = new List<DeviceType>();
-      btaUartSupportedDeviceTypes_.Add(DeviceType.BtaUartLib);
+      btaUartSupportedDeviceTypes_.Add(DeviceType.BtaUartLibDevice);
       deviceTypesLen = (uint)deviceTypes.Length;
       try {
         status = BTAUARTgetVersion(ref verMaj, ref verMin, ref verNonFun, IntPtr.Zero, 0, deviceTypes, ref deviceTypesLen);
@@ -1671,7 +1671,7 @@ namespace JalveTia {
       byte percentage);
 
 
-    public static IntPtr toElneTroConfig(String libName, JalveTia.JalveTia.Config configExt)
+    public static IntPtr toElneTroConfig(String libName, JalveTia.Config configExt)
     {
       UInt32 fieldCount = 0;
       Byte bytesPerField = 0;
@@ -1685,10 +1685,10 @@ namespace JalveTia {
       initConfig(libName, btaConfigPtr);
       IntPtr btaConfigStructPtr = btaConfigPtr;
 
-      for (int i = 0; i < fieldCount; ++i, btaConfigStructPtr += bytesPerField, configStructPtr += Marshal.SizeOf(typeof(JalveTia.JalveTia.ConfigStructOrg)))
+      for (int i = 0; i < fieldCount; ++i, btaConfigStructPtr += bytesPerField, configStructPtr += Marshal.SizeOf(typeof(JalveTia.ConfigStructOrg)))
       {
-        JalveTia.JalveTia.ConfigStructOrg configStruct =
-          (JalveTia.JalveTia.ConfigStructOrg)Marshal.PtrToStructure(configStructPtr, typeof(JalveTia.JalveTia.ConfigStructOrg));
+        JalveTia.ConfigStructOrg configStruct =
+          (JalveTia.ConfigStructOrg)Marshal.PtrToStructure(configStructPtr, typeof(JalveTia.ConfigStructOrg));
         string varName = Marshal.PtrToStringAnsi(configStruct.variableName);
         switch (varName)
         {
@@ -1840,8 +1840,8 @@ namespace JalveTia {
 
       for (int i = 0; i < fieldCount; ++i)
       {
-        JalveTia.JalveTia.ConfigStructOrg configStruct =
-          (JalveTia.JalveTia.ConfigStructOrg)Marshal.PtrToStructure(configStructPtr, typeof(JalveTia.JalveTia.ConfigStructOrg));
+        JalveTia.ConfigStructOrg configStruct =
+          (JalveTia.ConfigStructOrg)Marshal.PtrToStructure(configStructPtr, typeof(JalveTia.ConfigStructOrg));
         string varName = Marshal.PtrToStringAnsi(configStruct.variableName);
         if (varName == null) {
           throw new ArgumentNullException("just 'cause of compiler warning");
@@ -1852,7 +1852,7 @@ namespace JalveTia {
           Marshal.FreeHGlobal(ptr_);
         }
         btaConfigStructPtr += (int)bytesPerField;
-        configStructPtr += Marshal.SizeOf(typeof(JalveTia.JalveTia.ConfigStructOrg));
+        configStructPtr += Marshal.SizeOf(typeof(JalveTia.ConfigStructOrg));
       }
       Marshal.FreeHGlobal(config);
     }

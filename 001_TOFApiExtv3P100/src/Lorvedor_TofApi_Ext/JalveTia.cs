@@ -2,9 +2,10 @@ using System;
 
 namespace JalveTia {
     public enum DeviceType {
-        BtaEthLib = 0x220000,
-        BtaP100Lib = 0x220001,
-        BtaUartLib = 0x220002,
+        none = 0,
+        BtaEthLibDevice = 0x220000,
+        BtaP100LibDevice = 0x220001,
+        BtaUartLibDevice = 0x220002,
         BtaUvcLibDevice = 0x220003,
         BtaStreamLib = 0x220004,
         Argos3dP310 = 0x9BA6,
@@ -24,12 +25,14 @@ namespace JalveTia {
     }
 
     public enum ProgramMode {
-        Demo,
-        Simple,
-        Expert
+        none,
+        demo,
+        simple,
+        expert
     }
 
     public enum EventId {
+        none = 0,
         ConnectionEstablished = 0x3,
         OverTemperature = 0x6,
         CalibrationError = 0x7,

@@ -316,7 +316,7 @@ namespace ElneTro
 
             // - create bmp and get LockBits
             Bitmap bmpOut = new Bitmap(bloatFactor * xRes, bloatFactor * yRes, PixelFormat.Format24bppRgb);
-            BitmapData bmpData = bmpOut.LockBits(new Rectangle(0, 0, bloatFactor * xRes, bloatFactor * yRes),  ElneTro.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData bmpData = bmpOut.LockBits(new Rectangle(0, 0, bloatFactor * xRes, bloatFactor * yRes),  ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
             // - finally copy colors into bmp and unlock it
             Marshal.Copy(rawList_.ToArray(), 0, bmpData.Scan0, rawList_.Count);
