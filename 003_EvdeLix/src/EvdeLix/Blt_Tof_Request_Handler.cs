@@ -14,11 +14,12 @@ namespace EvdeLix
         private const int LED_TEMP_THRESH_1 = 70;
         private const int LED_TEMP_THRESH_2 = 90;
         private const int CUSTOM_REGS_COUNT = 4;
+        private const int DRAW_INTERVALS_MAX_LEN = 30;
 
         /**
          * @brief encapsulation of the elnetro
          */
-        private JalveTia jalveTia_;
+        private JalveTia.JalveTia jalveTia_;
 
         /**
          * @brief program mode
@@ -238,6 +239,14 @@ namespace EvdeLix
         private Button bttnModulationFreqSet;
         private ToolStripMenuItem itemSetRawPhases;
         private ToolStripMenuItem itemSetIntensities;
+        private Label lbPic0Value;
+        private Label lbPic1Value;
+        private Label lbPic0ValueClick;
+        private Label lbPic1ValueClick;
+        private Label lbPic0ImageSize;
+        private Label lbPic1ImageSize;
+        private GroupBox gb0;
+        private GroupBox gb1;
 
         public EvdeLixForm(WindowConfig windowConfig)
         {
@@ -495,7 +504,7 @@ namespace EvdeLix
 
         public void setProgramMode(ProgramMode programMode)
         {
-            if (programMode == ProgramMode.Minimal)
+            if (programMode == ProgramMode.demo)
             {
                 msShortcuts.Visible = false;
                 groupDataAnalysis.Visible = false;
@@ -556,7 +565,7 @@ namespace EvdeLix
                 cbPic1ColorMapAuto.Visible = false;
                 cbPic1ColorMapSmooth.Visible = false;
             }
-            if (programMode == ProgramMode.Basic)
+            if (programMode == ProgramMode.simple)
             {
                 msShortcuts.Visible = true;
                 groupDataAnalysis.Visible = true;
@@ -595,7 +604,7 @@ namespace EvdeLix
                 cbPic1ColorMapAuto.Visible = true;
                 cbPic1ColorMapSmooth.Visible = true;
             }
-            if (programMode == ProgramMode.Advanced)
+            if (programMode == ProgramMode.expert)
             {
                 msShortcuts.Visible = true;
                 groupDataAnalysis.Visible = true;

@@ -126,6 +126,14 @@ namespace EvdeLix {
             this.itemSetIntensities = new System.Windows.Forms.ToolStripMenuItem();
             this.lbPic0Name = new System.Windows.Forms.Label();
             this.lbPic1Name = new System.Windows.Forms.Label();
+            this.lbPic0Value = new System.Windows.Forms.Label();
+            this.lbPic1Value = new System.Windows.Forms.Label();
+            this.lbPic0ValueClick = new System.Windows.Forms.Label();
+            this.lbPic1ValueClick = new System.Windows.Forms.Label();
+            this.lbPic0ImageSize = new System.Windows.Forms.Label();
+            this.lbPic1ImageSize = new System.Windows.Forms.Label();
+            this.gb0 = new System.Windows.Forms.GroupBox();
+            this.gb1 = new System.Windows.Forms.GroupBox();
             ((System.ComponentModel.ISupportInitialize)(this.pbImagePic0)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pbImagePic1)).BeginInit();
             this.groupRegisters.SuspendLayout();
@@ -136,6 +144,8 @@ namespace EvdeLix {
             ((System.ComponentModel.ISupportInitialize)(this.pbLogo)).BeginInit();
             this.groupDisplay.SuspendLayout();
             this.groupRegistersExt.SuspendLayout();
+            this.gb0.SuspendLayout();
+            this.gb1.SuspendLayout();
             this.msShortcuts.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -1121,6 +1131,7 @@ namespace EvdeLix {
             this.tbPic1ColorMapMax.Size = new System.Drawing.Size(50, 23);
             this.tbPic1ColorMapMax.TabIndex = 14;
             this.tbPic1ColorMapMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.tbPic1ColorMapMax.TextChanged += new System.EventHandler(this.tbPic1ColorMap_TextChanged);
             // 
             // lbColorMapMin
             // 
@@ -1139,6 +1150,7 @@ namespace EvdeLix {
             this.tbPic1ColorMapMin.Size = new System.Drawing.Size(50, 23);
             this.tbPic1ColorMapMin.TabIndex = 14;
             this.tbPic1ColorMapMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.tbPic1ColorMapMin.TextChanged += new System.EventHandler(this.tbPic1ColorMap_TextChanged);
             // 
             // label18
             // 
@@ -1157,6 +1169,7 @@ namespace EvdeLix {
             this.tbPic0ColorMapMax.Size = new System.Drawing.Size(50, 23);
             this.tbPic0ColorMapMax.TabIndex = 4;
             this.tbPic0ColorMapMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.tbPic0ColorMapMax.TextChanged += new System.EventHandler(this.tbPic0ColorMap_TextChanged);
             // 
             // tbPic0ColorMapMin
             // 
@@ -1165,6 +1178,7 @@ namespace EvdeLix {
             this.tbPic0ColorMapMin.Size = new System.Drawing.Size(50, 23);
             this.tbPic0ColorMapMin.TabIndex = 3;
             this.tbPic0ColorMapMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.tbPic0ColorMapMin.TextChanged += new System.EventHandler(this.tbPic0ColorMap_TextChanged);
             // 
             // groupRegistersExt
             // 
@@ -1434,11 +1448,62 @@ namespace EvdeLix {
             this.lbPic1Name.TabIndex = 27;
             this.lbPic1Name.Text = "N.a.";
             // 
+            // lbPic0Value, lbPic1Value, lbPic0ValueClick, lbPic1ValueClick (hover and click values, shown in the data analysis group)
+            // 
+            this.lbPic0Value.AutoSize = true;
+            this.lbPic0Value.Name = "lbPic0Value";
+            this.lbPic0Value.Visible = false;
+            this.lbPic1Value.AutoSize = true;
+            this.lbPic1Value.Name = "lbPic1Value";
+            this.lbPic1Value.Visible = false;
+            this.lbPic0ValueClick.AutoSize = true;
+            this.lbPic0ValueClick.Name = "lbPic0ValueClick";
+            this.lbPic0ValueClick.Visible = false;
+            this.lbPic1ValueClick.AutoSize = true;
+            this.lbPic1ValueClick.Name = "lbPic1ValueClick";
+            this.lbPic1ValueClick.Visible = false;
+            // 
+            // gb0, gb1 (colour map range of each picture, at its top left corner)
+            // 
+            this.gb0.AutoSize = true;
+            this.gb0.Controls.Add(this.lbPic0ImageSize);
+            this.gb0.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F);
+            this.gb0.Location = new System.Drawing.Point(5, 48);
+            this.gb0.Name = "gb0";
+            this.gb0.Padding = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.gb0.Size = new System.Drawing.Size(10, 10);
+            this.gb0.TabStop = false;
+            this.gb1.AutoSize = true;
+            this.gb1.Controls.Add(this.lbPic1ImageSize);
+            this.gb1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F);
+            this.gb1.Location = new System.Drawing.Point(100, 48);
+            this.gb1.Name = "gb1";
+            this.gb1.Padding = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.gb1.Size = new System.Drawing.Size(10, 10);
+            this.gb1.TabStop = false;
+            // 
+            // lbPic0ImageSize, lbPic1ImageSize
+            // 
+            this.lbPic0ImageSize.AutoSize = true;
+            this.lbPic0ImageSize.Location = new System.Drawing.Point(2, 8);
+            this.lbPic0ImageSize.Name = "lbPic0ImageSize";
+            this.lbPic0ImageSize.Text = "(n.a.)";
+            this.lbPic1ImageSize.AutoSize = true;
+            this.lbPic1ImageSize.Location = new System.Drawing.Point(2, 8);
+            this.lbPic1ImageSize.Name = "lbPic1ImageSize";
+            this.lbPic1ImageSize.Text = "(n.a.)";
+            // 
             // EvdeLixForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 18F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(799, 711);
+            this.Controls.Add(this.gb0);
+            this.Controls.Add(this.gb1);
+            this.Controls.Add(this.lbPic0Value);
+            this.Controls.Add(this.lbPic1Value);
+            this.Controls.Add(this.lbPic0ValueClick);
+            this.Controls.Add(this.lbPic1ValueClick);
             this.Controls.Add(this.lbPic1Name);
             this.Controls.Add(this.lbPic0Name);
             this.Controls.Add(this.pbLogo);
@@ -1474,6 +1539,10 @@ namespace EvdeLix {
             this.groupDisplay.PerformLayout();
             this.groupRegistersExt.ResumeLayout(false);
             this.groupRegistersExt.PerformLayout();
+            this.gb0.ResumeLayout(false);
+            this.gb0.PerformLayout();
+            this.gb1.ResumeLayout(false);
+            this.gb1.PerformLayout();
             this.msShortcuts.ResumeLayout(false);
             this.msShortcuts.PerformLayout();
             this.ResumeLayout(false);

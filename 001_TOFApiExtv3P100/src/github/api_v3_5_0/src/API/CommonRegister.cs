@@ -791,7 +791,7 @@ namespace JalveTia
             foreach (RegisterName regName in Enum.GetValues(typeof(RegisterName)))
             {
                 RegisterAddress regAdr = (RegisterAddress)registerNameToRegisterAddress(regName);
-                if (regAdr >= 0)
+                if (regAdr >= 0 && !registerAddressToName.ContainsKey(regAdr))
                     registerAddressToName[regAdr] = regName;
             }
             foreach(RegisterAddress regAdr in Enum.GetValues(typeof(RegisterAddress)))
@@ -850,6 +850,8 @@ namespace JalveTia
 
         public static int registerNameToRegisterAddress(RegisterName name)
         {
+            if (name == RegisterName.AecEnable)
+                return (int)RegisterAddress.Mode1;  // AEC is a bit field of Mode1
             RegisterAddress ra;
             if(Enum.TryParse(name.ToString(), true, out ra))
                 return (int)ra;
