@@ -338,6 +338,12 @@ namespace EvdeLix
                     bttnQuarterscreen3_Click(null, null);
                 }
             }
+            if (windowConfig.windowState >= 2 && windowConfig.windowState <= 4)
+            {
+                // EvdeLixForm_Load places the window where the settings say
+                Properties.Settings.Default.mainPos = Location;
+                Properties.Settings.Default.mainSize = Size;
+            }
 
             comboCustomRegs_ = new ComboBox[]
             { 
