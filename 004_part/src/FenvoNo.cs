@@ -431,7 +431,7 @@ namespace FenvoNo
                         {
                             //copy contents
                             registers = taskResult.task.registers;
-                            return ErrorCode.Ok;
+                            return taskResult.errorCode;
                         }
                         else
                         {
@@ -547,7 +547,7 @@ namespace FenvoNo
 
         public void sendSpecificFile(byte subCmd, UInt32 headerData, byte[] data, ResponseArrivedHandler responseArrived)
         {
-            sendData(Command.FlashApplication, subCmd, headerData, data, responseArrived);
+            sendData(Command.FlashGeneric, subCmd, headerData, data, responseArrived);
         }
         
         private void sendData(Command cmd, byte subCmd, UInt32 headerData, byte[] data, ResponseArrivedHandler responseArrived)
@@ -880,7 +880,7 @@ namespace FenvoNo
                                 rbufferFlex.Add((byte)(0));
                                 rbufferFlex.Add((byte)(0));
                                 while (tcpClient_.Connected &&
-                                      ((rbufferFlex[0] != PREAMBLE_0) && (rbufferFlex[1] != PREAMBLE_1)))
+                                      ((rbufferFlex[0] != PREAMBLE_0) || (rbufferFlex[1] != PREAMBLE_1)))
                                 {
                                     rbufferFlex.RemoveAt(0);
 
