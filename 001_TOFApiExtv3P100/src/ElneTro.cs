@@ -863,7 +863,8 @@ namespace ElneTro
                         // Read preamble from  tcp endpoint
                         data = new byte[64];
 
-                        tcpDataNetworkStream_.Read(data, 0, 2);
+                        if (tcpDataNetworkStream_.Read(data, 0, 2) == 0)
+                            throw new System.IO.IOException("Connection closed by the sensor");
                         while (data[0] != 0xFF || data[1] != 0xFF)
                         {
                             data[0] = data[1];
