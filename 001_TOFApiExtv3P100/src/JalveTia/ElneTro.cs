@@ -1846,7 +1846,7 @@ namespace JalveTia {
         if (varName == null) {
           throw new ArgumentNullException("just 'cause of compiler warning");
         }
-        Byte ptrFlag = Marshal.ReadByte(configStruct.pointer, 0);
+        Byte ptrFlag = configStruct.pointer;
         if (ptrFlag > 0) { 
           IntPtr ptr_ = Marshal.ReadIntPtr(btaConfigStructPtr);
           Marshal.FreeHGlobal(ptr_);
