@@ -105,7 +105,7 @@ namespace Blt_Tof_Suite
 
         private void bltTofSuite_Loaded(object sender, RoutedEventArgs e)
         {
-            jalveTia_ = new JalveTia();
+            jalveTia_ = new JalveTia.JalveTia();
             jalveTia_.infoEvent += infoEventReceiver;
             jalveTia_.connectionModeChangedEvent += connectionModeChangedEvent;
             foreach (int lib in Enum.GetValues(typeof(Libs)))
@@ -115,27 +115,27 @@ namespace Blt_Tof_Suite
 
             setProgramMode(ProgramMode.none);
 
-            if (JalveTia.supportedDeviceTypesEth.Count == 0)
+            if (JalveTia.JalveTia.supportedDeviceTypesEth.Count == 0)
             {
                 itemShowVersionEth.Visibility = Visibility.Collapsed;
             }
             
-            if (JalveTia.supportedDeviceTypesP100.Count == 0)
+            if (JalveTia.JalveTia.supportedDeviceTypesP100.Count == 0)
             {
                 itemShowVersionP100.Visibility = Visibility.Collapsed;
             }
             
-            if (JalveTia.supportedDeviceTypesUart.Count == 0)
+            if (JalveTia.JalveTia.supportedDeviceTypesUart.Count == 0)
             {
                 itemShowVersionUart.Visibility = Visibility.Collapsed;
             }
             
-            if (JalveTia.supportedDeviceTypesUvc.Count == 0)
+            if (JalveTia.JalveTia.supportedDeviceTypesUvc.Count == 0)
             {
                 itemShowVersionUvc.Visibility = Visibility.Collapsed;
             }
             
-            if (JalveTia.supportedDeviceTypesStream.Count == 0)
+            if (JalveTia.JalveTia.supportedDeviceTypesStream.Count == 0)
             {
                 itemShowVersionStream.Visibility = Visibility.Collapsed;
             }
@@ -154,7 +154,7 @@ namespace Blt_Tof_Suite
                 itemRotate180_Click(null, null);
 
                 comboDeviceTypeToOpen.Items.Clear();
-                foreach (DeviceType deviceType in JalveTia.supportedDeviceTypes)
+                foreach (DeviceType deviceType in JalveTia.JalveTia.supportedDeviceTypes)
                 {
                     if( Enum.IsDefined(typeof(PublicDeviceType), (int)deviceType) )
                     {
@@ -726,7 +726,7 @@ namespace Blt_Tof_Suite
                 }
             }
 
-            if (JalveTia.supportedDeviceTypesEth.Contains(deviceTypeToOpen_))
+            if (JalveTia.JalveTia.supportedDeviceTypesEth.Contains(deviceTypeToOpen_))
             {
                 if (programMode == ProgramMode.simple || programMode == ProgramMode.expert)
                 {
@@ -759,7 +759,7 @@ namespace Blt_Tof_Suite
                     comboFrameMode.Visibility = Visibility.Visible;
                 }
             }
-            else if (JalveTia.supportedDeviceTypesP100.Contains(deviceTypeToOpen_))
+            else if (JalveTia.JalveTia.supportedDeviceTypesP100.Contains(deviceTypeToOpen_))
             {
                 if (programMode == ProgramMode.simple || programMode == ProgramMode.expert)
                 {
@@ -784,7 +784,7 @@ namespace Blt_Tof_Suite
                     tbWigglingFilename.Visibility = Visibility.Visible;
                 }
             }
-            else if (JalveTia.supportedDeviceTypesUart.Contains(deviceTypeToOpen_))
+            else if (JalveTia.JalveTia.supportedDeviceTypesUart.Contains(deviceTypeToOpen_))
             {
                 if (programMode == ProgramMode.simple || programMode == ProgramMode.expert)
                 {
@@ -810,11 +810,11 @@ namespace Blt_Tof_Suite
                     tbUartReceiverAddress.Visibility = Visibility.Visible;
                 }
             }
-            else if (JalveTia.supportedDeviceTypesUvc.Contains(deviceTypeToOpen_))
+            else if (JalveTia.JalveTia.supportedDeviceTypesUvc.Contains(deviceTypeToOpen_))
             {
 
             }
-            else if (JalveTia.supportedDeviceTypesStream.Contains(deviceTypeToOpen_))
+            else if (JalveTia.JalveTia.supportedDeviceTypesStream.Contains(deviceTypeToOpen_))
             {
                 if (programMode == ProgramMode.simple || programMode == ProgramMode.expert)
                 {
@@ -1153,7 +1153,7 @@ namespace Blt_Tof_Suite
                             bttnConnect.InvalidateVisual();
                         }));
                         elneTroStatus = jalveTia_.open(deviceTypeToOpen_, config_);
-                        if (elneTroStatus != Status.ok)
+                        if (elneTroStatus != Status.Ok)
                         {
                             if(programMode_ != ProgramMode.expert && programMode_ != ProgramMode.demo)
                             {
@@ -1196,9 +1196,9 @@ namespace Blt_Tof_Suite
 
                                     JalveTia.JalveTia.DeviceInfo deviceInfo;
                                     elneTroStatus = jalveTia_.getDeviceInfo(out deviceInfo);
-                                    if (elneTroStatus == Status.ok)
+                                    if (elneTroStatus == Status.Ok)
                                     {
-                                        if (JalveTia.supportedDeviceTypesP100.Contains(deviceInfo.deviceType))
+                                        if (JalveTia.JalveTia.supportedDeviceTypesP100.Contains(deviceInfo.deviceType))
                                         {
                                             pingableOpenGl = false;
                                         }
@@ -1232,7 +1232,7 @@ namespace Blt_Tof_Suite
                                         }));
 
                                         elneTroStatus = jalveTia_.close();
-                                        if (elneTroStatus != Status.ok)
+                                        if (elneTroStatus != Status.Ok)
                                         {
                                             MessageBox.Show("Closing: could not close the driver properly: " + elneTroStatus, "Error closing ElneTro", MessageBoxButton.OK, MessageBoxImage.Error);
                                         }
@@ -1259,7 +1259,7 @@ namespace Blt_Tof_Suite
                     if (!connect_)
                     {
                         elneTroStatus = jalveTia_.close();
-                        if (elneTroStatus != Status.ok)
+                        if (elneTroStatus != Status.Ok)
                         {
                             MessageBox.Show("Closing: could not close the driver properly: " + elneTroStatus, "Error closing ElneTro", MessageBoxButton.OK, MessageBoxImage.Error);
                         }
@@ -1808,6 +1808,10 @@ namespace Blt_Tof_Suite
             {
                 deviceType = DeviceType.BtaUartLibDevice;
             }
+            else if (sender == itemShowVersionUvc)
+            {
+                deviceType = DeviceType.BtaUvcLibDevice;
+            }
             else if (sender == itemShowVersionStream)
             {
                 deviceType = DeviceType.BtaStreamLib;
@@ -1828,7 +1832,7 @@ namespace Blt_Tof_Suite
                 string buildDate;
                 List<ushort> supportedDeviceTypes;
                 Status elneTroStatus = jalveTia_.getVersion(deviceType, out devMajorVersion, out devMinorVersion, out devBugfixVersion, out buildDate, out supportedDeviceTypes);
-                if (elneTroStatus != Status.ok)
+                if (elneTroStatus != Status.Ok)
                 {
                     MessageBox.Show("Could not retrieve lib version: " + elneTroStatus, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
@@ -2065,7 +2069,7 @@ namespace Blt_Tof_Suite
                 grabbingConfig.filename = filename;
                 Status elneTroStatus = jalveTia_.startGrabbing(grabbingConfig);
 
-                if (elneTroStatus != Status.ok)
+                if (elneTroStatus != Status.Ok)
                 {
                     MessageBox.Show("Could not start grabbing:" + elneTroStatus, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
@@ -2081,9 +2085,9 @@ namespace Blt_Tof_Suite
             }
             Status elneTroStatus = jalveTia_.stopGrabbing();
 
-            if (elneTroStatus != Status.ok)
+            if (elneTroStatus != Status.Ok)
             {
-                MessageBox.Show("Could not start grabbing:" + elneTroStatus, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show("Could not stop grabbing:" + elneTroStatus, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
