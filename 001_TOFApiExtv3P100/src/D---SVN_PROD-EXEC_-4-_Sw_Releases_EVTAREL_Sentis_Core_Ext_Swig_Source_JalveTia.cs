@@ -2062,9 +2062,9 @@ namespace JalveTia
                         channel.modulationFrequency = frameExts.channelExts[j].modulationFrequency;
                         channel.data = stdDevStats;
                         frameExt.channelExts.Add(channel);
-
-                        j++;
                     }
+
+                    j++;
                 }
 
                 return frameExt;
@@ -2319,6 +2319,7 @@ namespace JalveTia
 
         private static List<DeviceType> epcRegisterDeviceTypes = new List<DeviceType>
         {
+            DeviceType.EPC610TofModule
         };
 
         private static List<DeviceType> voxelRegisterDeviceTypes = new List<DeviceType>

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the camera's native driver libraries BtaEth, BtaP100, BtaUart, BtaUvc and BtaStream
  * (a device's driver, which cannot be had). Built once per library with -DBTA_LIB=0..4 into
- * libBtaEth.so, libBtaP100.so, libBtaUart.so, libBtaUvc.so, libBtaStream.so; the exports and struct
+ * libBtaEth.so, libBtaP100.so, libBtaUart.so, libBtaUvc.so, libBtaStream.so, linked -Bsymbolic so that each
+ * library's calls to its own exports stay inside it (all five export the same names); the exports and struct
  * layouts follow the P/Invoke declarations of 001_TOFApiExtv3P100/src/JalveTia/ElneTro.cs
  * (see shared/bta-c-api.md).
  *

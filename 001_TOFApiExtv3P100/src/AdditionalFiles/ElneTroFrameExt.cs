@@ -114,6 +114,16 @@ namespace JalveTia
                     }
                 }
             }
+            else
+            {
+                for (int i = 0; i < yRes; i++)
+                {
+                    for (int j = 0; j < xRes; j++)
+                    {
+                        c.data.Add((float)(start + (end - start) * j / xRes));
+                    }
+                }
+            }
 
             c.xRes = (ushort)xRes;
             c.yRes = (ushort)yRes;
@@ -244,11 +254,11 @@ namespace JalveTia
                             for (int k = 0; k < bloatFactor; k++)
                             {
                                 //firstByte: blue 5 bits from  << 3 and 3 bits form >> 2
-                                bytes[rowCompleted + 3 * (0)] = (byte)(((singleValue & 0x1f) << 3 | (singleValue & 0x1f) >> 2));
+                                bytes[rowCompleted + 0] = (byte)(((singleValue & 0x1f) << 3 | (singleValue & 0x1f) >> 2));
                                 //secondByte: green 6 bits from  >> 3 and 2 bits from  >> 9
-                                bytes[rowCompleted + 3 * (1)] = (byte)(((singleValue & 0x7e0) >> 3 | (singleValue & 0x7e0) >> 9));
+                                bytes[rowCompleted + 1] = (byte)(((singleValue & 0x7e0) >> 3 | (singleValue & 0x7e0) >> 9));
                                 //thirdByte: red 5 bits from >> 8 and 3 bits from >> 13
-                                bytes[rowCompleted + 3 * (2)] = (byte)(((singleValue & 0xf800) >> 8 | (singleValue & 0xf800) >> 13));
+                                bytes[rowCompleted + 2] = (byte)(((singleValue & 0xf800) >> 8 | (singleValue & 0xf800) >> 13));
                                 rowCompleted += 3;
                             }
                             i++;
@@ -1053,6 +1063,7 @@ namespace JalveTia
                         throw new NotImplementedException();
                     }
                     #region calculate average value
+                    centerValue = 0;
                     int completedPixels = 0;
                     foreach (int y in yResCenters)
                     {
@@ -1157,7 +1168,7 @@ namespace JalveTia
             else if (x0 == x1) // Vertical line, Slope = infinity
                 m = (double)Double.PositiveInfinity;
             else             // Normal Line
-                m = (double)deltaX / (double)deltaY;
+                m = (double)deltaY / (double)deltaX;
 
             if (m <= 1)
             {

@@ -1943,7 +1943,7 @@ namespace JalveTia {
         var frameExt = new ElneTroFrameExt();
         frameExt.firmwareVersionMajor = (byte)(frame.firmwareVersionMajor);
         frameExt.firmwareVersionMinor = (byte)(frame.firmwareVersionMinor);
-        frameExt.firmwareVersionMajor = (byte)(frame.firmwareVersionMajor);
+        frameExt.firmwareVersionNonFunc = (byte)(frame.firmwareVersionNonFunc);
         frameExt.mainTemp = frame.mainTemp;
         frameExt.ledTemp = frame.ledTemp;
         frameExt.genericTemp = frame.genericTemp;
@@ -1967,7 +1967,7 @@ namespace JalveTia {
             factor = 1000;
             channelExt.unit = Unit.Millimeter;
           } else if (channel.unit == Unit.Centimeter) {
-            factor = 100;
+            factor = 10;
             channelExt.unit = Unit.Millimeter;
           } else {
             channelExt.unit = channel.unit;
