@@ -116,7 +116,7 @@ public class CameraTests : IDisposable
     public void FramesArriveByCallbackAndByPolling()
     {
         Camera camera = Open(DeviceType.Argos3dP320);
-        Assert.Equal(Status.Ok, camera.setFrameRate(25));
+        Assert.Equal(Status.Ok, camera.setFrameRate(40));
         ElneTroFrameExt frame = Next(f => true);
         Assert.Equal(new[] { ChannelId.Distance, ChannelId.Amplitude }, frame.channelExts.Select(c => c.id).ToArray());
         Assert.All(frame.channelExts, c => Assert.Equal(W * H, c.data.Count));
@@ -125,9 +125,9 @@ public class CameraTests : IDisposable
         Assert.InRange(At(frame, ChannelId.Distance, 10, 110), 4000, 4900);  // the wall, 3 m ahead
         Assert.Equal(Status.Ok, camera.getFrame(1000, out frame));  // from the library's queue
         Assert.Equal(W * H, frame.channelExts[0].data.Count);
-        for (int i = 0; i < 12; i++) Next(f => true);
-        Assert.InRange(camera.receivedFrameRate, 15, 35);
-        Assert.InRange(camera.producedFrameRate, 20, 30);
+        for (int i = 0; i < 35; i++) Next(f => true);
+        Assert.InRange(camera.producedFrameRate, 32, 44);
+        Assert.InRange(camera.receivedFrameRate, 25, 55);
 
         Assert.Equal(Status.Ok, camera.setFrameMode(FrameMode.XYZAmp));
         frame = Next(f => f.channelExts.Count == 4);
