@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
-using System.Threading;
 using JalveTia;
 using Xunit;
 using Bta = JalveTia.ElneTro;
@@ -290,6 +289,7 @@ public class CameraTests : IDisposable
             Assert.Equal(Status.Ok, camera.stopGrabbing());
             camera.close();
             Assert.Equal(Status.NotConnected, camera.startGrabbing(new Camera.GrabbingConfig { filename = file }));
+            while (frames.TryTake(out _)) { }  // only played frames from here on
 
             Camera player = Open(DeviceType.BtaStreamLib, stream: file);
             DeviceType type;
