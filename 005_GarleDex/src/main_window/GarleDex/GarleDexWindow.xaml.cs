@@ -18,14 +18,16 @@ using System.Windows.Forms;
 
 namespace GarleDex
 {
+    using ElneTro = global::ElneTro.ElneTro;
+    using FenvoNo = global::FenvoNo.FenvoNo;
     /// <summary>
     /// The main program window, where connections can be made
     /// </summary>
     public partial class GarleDexWindow : System.Windows.Window
     {
         //ElneTro and aux api for management
-        ElneTro.ElneTro elneTro_;
-        FenvoNo.FenvoNo elneTroTemp_;
+        ElneTro elneTro_;
+        FenvoNo elneTroTemp_;
 
         //a list containing the currently open forms (windows forms for visualization and shit)
         List<System.Windows.Forms.Form> forms_;
@@ -78,7 +80,7 @@ namespace GarleDex
 
             elneTroTemp_ = new FenvoNo();
             elneTroTemp_.InfoEvent += new FenvoNo.InfoEventHandler(controlInterfaceInfoEvent);
-            elneTroTemp_.connectionMode = FenvoNo.ConnectionMode.TCP;
+            elneTroTemp_.connectionMode = FenvoNo.ConnectionMode.Tcp;
 
             //fill in the connection modes into the combo box
             foreach (String connectionMode in Enum.GetNames(typeof(ElneTro.ConnectionMode)))
@@ -142,6 +144,9 @@ namespace GarleDex
             tbControlNofTriesPerTask.Visibility = System.Windows.Visibility.Hidden;
             lbControlNofTriesPerTask.Visibility = System.Windows.Visibility.Hidden;
 
+            //fill in the crc modes into the combo box
+            foreach (String crcMode in Enum.GetNames(typeof(FenvoNo.CrcMode)))
+                comboControlCrcMode.Items.Add(crcMode);
             //set the CRC mode to slowest, most stable
             comboControlCrcMode.SelectedIndex = 1;
             //hide from user
@@ -172,7 +177,7 @@ namespace GarleDex
             //try to load the Lorvedor ToF Api assembly to determine the version number
             try
             {
-                System.Reflection.Assembly fromFileAssembly = System.Reflection.Assembly.LoadFrom("ElneTro.dll");
+                System.Reflection.Assembly fromFileAssembly = typeof(ElneTro).Assembly;
                 Title = Title + " V" + fromFileAssembly.GetName().Version.ToString(3);
             }
             catch
