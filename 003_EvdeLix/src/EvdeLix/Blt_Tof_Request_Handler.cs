@@ -6,6 +6,7 @@ using System.Linq;
 using System.Timers;
 using System.Threading;
 using JalveTia;
+using ElneTro;
 using System.Windows.Forms;
 namespace EvdeLix
 {
@@ -20,6 +21,28 @@ namespace EvdeLix
          * @brief encapsulation of the elnetro
          */
         private JalveTia.JalveTia jalveTia_;
+
+        /**
+         * @brief the frame receiver and the control client the form is opened on instead of JalveTia (GarleDex)
+         */
+        private ElneTro.ElneTro elneTro_;
+        private FenvoNo.FenvoNo fenvoNo_;
+
+        /**
+         * @brief ElneTro's latest frame and statistics, as the drawing path takes them
+         */
+        private ElneTroFrameExt lastFrame_;
+        private ElneTroFrameExt elneTroStatistics_;
+
+        /**
+         * @brief the channel id of each of SentisFrame's channel names; the others are test channels
+         */
+        private static readonly Dictionary<string, ChannelId> sentisChannelIds_ = new Dictionary<string, ChannelId>
+        {
+            { "Dist", ChannelId.Distance }, { "Amp", ChannelId.Amplitude }, { "Conf", ChannelId.Confidence },
+            { "X", ChannelId.X }, { "Y", ChannelId.Y }, { "Z", ChannelId.Z }, { "Color", ChannelId.Rgb565 },
+            { "Ph0", ChannelId.Phase0 }, { "Ph90", ChannelId.Phase90 }, { "Ph180", ChannelId.Phase180 }, { "Ph270", ChannelId.Phase270 }
+        };
 
         /**
          * @brief program mode
@@ -286,8 +309,11 @@ namespace EvdeLix
             programMode_ = windowConfig.programMode;
 
             jalveTia_ = windowConfig.jalveTia;
-            jalveTia_.frameArrived += frameArrived;
-            jalveTia_.connectionModeChangedEvent += connectionModeChanged;
+            if (jalveTia_ != null)
+            {
+                jalveTia_.frameArrived += frameArrived;
+                jalveTia_.connectionModeChangedEvent += connectionModeChanged;
+            }
 
             if (windowConfig.windowState == 5)
             {
@@ -437,6 +463,26 @@ namespace EvdeLix
             bttnCustomRegSet3.TabIndex = tabIndex++;
             bttnCustomRegGet3.TabIndex = tabIndex++;
             pbLogo.TabIndex = tabIndex++;
+        }
+
+        /**
+         * @brief the visualizer of GarleDex: the frames of ElneTro, the registers through FenvoNo
+         */
+        public EvdeLixForm(ElneTro.ElneTro elneTro, FenvoNo.FenvoNo fenvoNo)
+            : this(new WindowConfig { programMode = ProgramMode.expert })
+        {
+            elneTro_ = elneTro;
+            fenvoNo_ = fenvoNo;
+            elneTro_.FrameArrived += frameArrived;
+            elneTro_.StatisticsFinished += statisticsFinished;
+            elneTro_.statisticsMaxSize = statisticsWindowSize_;
+
+            // no counterpart on this pair: auto exposure and HDR (no such fields in FenvoNo.Register), NVM, default registers,
+            // sensor information, global offset, and the frame modes that have no ElneTro image mode of their name
+            cbAec.Visible = bttnAECGet.Visible = cbHdr.Visible = false;
+            itemSaveRegMap.Visible = itemRestoreRegMap.Visible = itemSensorInfo.Visible = itemSetOffset.Visible = false;
+            foreach (ToolStripItem item in itemSetFrameMode.DropDownItems)
+                item.Visible = Enum.IsDefined(typeof(ElneTro.ElneTro.ImgMode), item.Text);
         }
 
         private void EvdeLixForm_Load(object sender, EventArgs e)
@@ -791,6 +837,50 @@ namespace EvdeLix
             {
                 framesNotDrawnCounter_++;
             }
+        }
+
+        // each frame of ElneTro goes the way of JalveTia's frames
+        private void frameArrived(SentisFrame sentisFrame)
+        {
+            ElneTroFrameExt frame = new ElneTroFrameExt();
+            frame.frameCounter = sentisFrame.frameCounter;
+            frame.timeStamp = sentisFrame.timeStamp;
+            frame.timeStampLocal = sentisFrame.timeStampLocal;
+            frame.mainTemp = sentisFrame.mainTemp;
+            frame.ledTemp = sentisFrame.ledTemp;
+            frame.channelExts = new List<ElneTroFrameExt.Channel>(sentisFrame.nofChannels);
+            for (int i = 0; i < sentisFrame.nofChannels; i++)
+            {
+                ElneTroFrameExt.Channel channel = new ElneTroFrameExt.Channel();
+                if (!sentisChannelIds_.TryGetValue(sentisFrame.channelNames[i], out channel.id))
+                    channel.id = ChannelId.Test;
+                channel.xRes = sentisFrame.xRes;
+                channel.yRes = sentisFrame.yRes;
+                channel.unit = (channel.id & (ChannelId.Distance | ChannelId.X | ChannelId.Y | ChannelId.Z)) != 0 ? Unit.Millimeter : Unit.UnitLess;
+                channel.data = sentisFrame.rawData[i].ConvertAll(value => (float)value);
+                frame.channelExts.Add(channel);
+            }
+            lastFrame_ = frame;
+            frameArrived(frame);
+        }
+
+        // ElneTro's statistics of its last statisticsMaxSize frames, as JalveTia's getStatistics gives them: for each channel its averages, then its standard deviations
+        private void statisticsFinished(List<List<double>> averages, List<List<double>> stdDeviations)
+        {
+            ElneTroFrameExt frame = lastFrame_;
+            if (frame == null)
+                return;
+            ElneTroFrameExt statistics = new ElneTroFrameExt();
+            statistics.channelExts = new List<ElneTroFrameExt.Channel>();
+            for (int i = 0; i < frame.channelExts.Count && averages[i].Count == frame.channelExts[i].data.Count; i++)
+            {
+                ElneTroFrameExt.Channel channel = frame.channelExts[i];
+                channel.data = averages[i].ConvertAll(value => (float)value);
+                statistics.channelExts.Add(channel);
+                channel.data = stdDeviations[i].ConvertAll(value => (float)value);
+                statistics.channelExts.Add(channel);
+            }
+            elneTroStatistics_ = statistics;
         }
     }
 }
