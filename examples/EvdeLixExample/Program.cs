@@ -1,8 +1,11 @@
 // Example: starts the visualizer EvdeLix.EvdeLixForm the way the suite does.
 // Opens the camera through JalveTia (on this machine: the camera stand-in, every address 127.0.0.1),
 // builds the WindowConfig and runs the form until it is closed.
+// Second start, GarleDex's part: the frame receiver ElneTro.ElneTro (UDP or TCP) and the control client FenvoNo.FenvoNo
+// on the sensor stand-in at 127.0.0.1 (started beforehand: data port 10002, control port 10001), then the form on the pair.
 //
 //     mono EvdeLixExample.exe [demo|simple|expert]      (program mode, default expert)
+//     mono EvdeLixExample.exe garledex [udp|tcp]        (default udp)
 using System;
 using System.Net;
 using System.Windows.Forms;
@@ -13,10 +16,13 @@ static class Program
     [STAThread]
     static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "garledex")
+            return garleDex(args.Length > 1 ? args[1] : "udp");
+
         ProgramMode programMode = ProgramMode.expert;
         if (args.Length > 0 && (!Enum.TryParse(args[0], true, out programMode) || programMode == ProgramMode.none))
         {
-            Console.Error.WriteLine("usage: EvdeLixExample.exe [demo|simple|expert]");
+            Console.Error.WriteLine("usage: EvdeLixExample.exe [demo|simple|expert] | garledex [udp|tcp]");
             return 2;
         }
 
@@ -52,6 +58,36 @@ static class Program
         Application.Run(new EvdeLix.EvdeLixForm(windowConfig));
 
         jalveTia.close();
+        return 0;
+    }
+
+    // the pair set up as GarleDexWindow sets it up with its default settings, then GarleDex's visualizer
+    static int garleDex(string connectionMode)
+    {
+        ElneTro.ElneTro elneTro = new ElneTro.ElneTro();
+        ElneTro.ElneTro.ConnectionMode mode;
+        if (!Enum.TryParse(connectionMode, true, out mode))
+        {
+            Console.Error.WriteLine("usage: EvdeLixExample.exe garledex [udp|tcp]");
+            return 2;
+        }
+        elneTro.connectionMode = mode;
+        elneTro.udpDataIpAddr = elneTro.tcpDataIpAddr = IPAddress.Loopback;
+        elneTro.udpDataPort = elneTro.tcpDataPort = 10002;
+        elneTro.connect();
+
+        FenvoNo.FenvoNo fenvoNo = new FenvoNo.FenvoNo();
+        fenvoNo.ipAddr = IPAddress.Loopback;
+        fenvoNo.port = 10001;
+        fenvoNo.connectionTimeout = 10;
+        fenvoNo.aliveMsgInterval = -1;
+        fenvoNo.nofTriesPerTask = 3;
+        fenvoNo.crcMode = FenvoNo.FenvoNo.CrcMode.Crc32;
+
+        Application.Run(new EvdeLix.EvdeLixForm(elneTro, fenvoNo));
+
+        elneTro.disconnect();
+        fenvoNo.close();
         return 0;
     }
 }
