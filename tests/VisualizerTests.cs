@@ -8,6 +8,8 @@ using JalveTia;
 using Xunit;
 
 // The visualizer's jobs (issue 5), each driven through the real window on the camera stand-in, under Xvfb.
+// (one window at a time: the windows share their settings file)
+[Collection("visualizer window")]
 public class VisualizerTests : IDisposable
 {
     readonly StandInCamera camera_ = new StandInCamera();

@@ -40,6 +40,13 @@ sealed class VisualizerWindow : IDisposable
 
     public VisualizerWindow(JalveTia.JalveTia jalveTia, ProgramMode programMode = ProgramMode.expert, int windowState = 0,
                             int windowPosX = 0, int windowPosY = 0, bool keepSettings = false)
+        : this(() => new EvdeLixForm(new WindowConfig { jalveTia = jalveTia, programMode = programMode, windowState = windowState,
+                                                        windowPosX = windowPosX, windowPosY = windowPosY }), keepSettings)
+    {
+    }
+
+    // the window that createForm makes
+    public VisualizerWindow(Func<EvdeLixForm> createForm, bool keepSettings = false)
     {
         if (!keepSettings)
         {
@@ -53,13 +60,7 @@ sealed class VisualizerWindow : IDisposable
         ManualResetEvent shown = new ManualResetEvent(false);
         uiThread_ = new Thread(() =>
         {
-            WindowConfig windowConfig = new WindowConfig();
-            windowConfig.jalveTia = jalveTia;
-            windowConfig.programMode = programMode;
-            windowConfig.windowState = windowState;
-            windowConfig.windowPosX = windowPosX;
-            windowConfig.windowPosY = windowPosY;
-            Form = new EvdeLixForm(windowConfig);
+            Form = createForm();
             Form.Shown += (s, e) => shown.Set();
             Application.Run(Form);
         });
