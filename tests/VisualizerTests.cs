@@ -53,6 +53,8 @@ public class VisualizerTests : IDisposable
             w.WaitFor(() => w.C<Label>("lbPic0Name").Text == "Amplitude", "picture 0 shows channel 1");
 
             w.Ui(() => w.C<CheckBox>("cbPic1ColorMapAuto").Checked = false);
+            string frameNumber = w.Text("lblFrameCounter");
+            w.WaitFor(() => w.C<Label>("lblFrameCounter").Text != frameNumber, "the frame drawn while auto went off");
             w.Type("tbPic1ColorMapMin", "1000");
             w.Type("tbPic1ColorMapMax", "2000");
             w.WaitFor(() => w.C<Label>("lbPic1ImageSize").Text == "1000 - 2000", "manual colour map");
@@ -210,7 +212,7 @@ public class VisualizerTests : IDisposable
             w.WaitFor(() => Directory.Exists("PNGs") && Directory.GetFiles("PNGs", "*_Distance.png").Length == 1 && Directory.GetFiles("PNGs", "*_Amplitude.png").Length == 1 &&
                             Directory.Exists("JPEGs") && Directory.GetFiles("JPEGs", "*.jpeg").Length == 2, "one PNG and one JPEG of each picture");
             w.Click("itemsave100PNGs");
-            w.WaitFor(() => Directory.GetFiles("PNGs").Length >= 20, "a series of PNGs");
+            w.WaitFor(() => Directory.GetFiles("PNGs").Length >= 20 && w.C<int>("savePng_") == 0, "a series of PNGs");
 
             w.Click("itemSetXYZ");
             w.WaitFor(() => w.C<Label>("lbChannelNames").Text == "X:" + NL + "Y:" + NL + "Z:", "frame mode XYZ");
