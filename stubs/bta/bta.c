@@ -509,7 +509,8 @@ BTA_Status BTAreadRegister(BTA_Handle h, uint32_t address, uint32_t *data, uint3
   Dev *d = dev(h);
   if (!d) return NotConnected;
   uint32_t n = count ? *count : 1;
-  if (!data || n > REGS || address > REGS - n) return n > REGS || address > REGS - n ? InvalidAddress : InvalidParameter;
+  if (n > REGS || address > REGS - n) return InvalidAddress;
+  if (!data) return InvalidParameter;
   pthread_mutex_lock(&d->mx);
   memcpy(data, d->regs + address, n * sizeof(uint32_t));
   pthread_mutex_unlock(&d->mx);
@@ -521,7 +522,8 @@ BTA_Status BTAwriteRegister(BTA_Handle h, uint32_t address, uint32_t *data, uint
   Dev *d = dev(h);
   if (!d) return NotConnected;
   uint32_t n = count ? *count : 1;
-  if (!data || n > REGS || address > REGS - n) return n > REGS || address > REGS - n ? InvalidAddress : InvalidParameter;
+  if (n > REGS || address > REGS - n) return InvalidAddress;
+  if (!data) return InvalidParameter;
   pthread_mutex_lock(&d->mx);
   memcpy(d->regs + address, data, n * sizeof(uint32_t));
   pthread_mutex_unlock(&d->mx);
