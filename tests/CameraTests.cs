@@ -217,12 +217,14 @@ public class CameraTests : IDisposable
     public void RegistersByAddressAndByNameAndTheirCatalogue()
     {
         Camera camera = Open(DeviceType.Argos3dP320);
+        LorvedorTofRegister register;
+        Assert.Equal(Status.NotSupported, camera.writeRegister(LorvedorTofRegister.RegisterName.IntegrationTime, "750"));
+        Assert.Equal(Status.NotSupported, camera.readRegister(0x05, out register));
         camera.getDeviceInfo(out _);  // the device type picks the register class
         Assert.Equal(Status.Ok, camera.writeRegister(LorvedorTofRegister.RegisterName.IntegrationTime, "750"));
         uint integrationTime = 0;
         camera.getIntegrationTime(ref integrationTime);
         Assert.Equal(750u, integrationTime);
-        LorvedorTofRegister register;
         Assert.Equal(Status.Ok, camera.readRegister(0x05, out register));
         Assert.Equal("750", register.ToString());
         Assert.Equal(Status.Ok, camera.writeRegisters(0x100, new List<uint> { 1, 2, 3 }));
@@ -328,6 +330,19 @@ public class CameraTests : IDisposable
         float mean = values.Average();
         Assert.Equal(mean, statistics.channelExts[2].data[10 + 110 * W], 1);
         Assert.Equal(Math.Sqrt(values.Average(v => (v - mean) * (v - mean))), statistics.channelExts[3].data[10 + 110 * W], 1);
+    }
+
+    [Fact]
+    public void StatisticsMadeWithoutASizeKeepTheLatestElement()
+    {
+        JalveTia.Statistics statistics = new JalveTia.Statistics();
+        statistics.AddElementRingBuffering(new List<int> { 1, 2 }, 2, 1);
+        statistics.AddElementRingBuffering(new List<int> { 3, 4 }, 2, 1);
+        Assert.Equal(new List<float> { 3, 4 }, statistics.GetAverage());
+        EvdeLix.Statistics visualizerStatistics = new EvdeLix.Statistics();
+        visualizerStatistics.AddElementRingBuffering(new List<double> { 1, 2 }, 2, 1);
+        visualizerStatistics.AddElementRingBuffering(new List<double> { 3, 4 }, 2, 1);
+        Assert.Equal(new List<double> { 3, 4 }, visualizerStatistics.GetAverage());
     }
 
     [Fact]
@@ -456,6 +471,17 @@ public class CameraTests : IDisposable
         pic = new byte[3 * 10 * 10];
         ElneTroFrameExt.drawLine(ref pic, 10, 10, 0, 0, 3, 9, Color.Red);
         Assert.True(red(0, 0) && red(3, 9));
+        Assert.All(Enumerable.Range(0, 10), y => Assert.Single(Enumerable.Range(0, 10), x => red(x, y)));
+        foreach (int[] line in new[] { new[] { 0, 0, 9, 3 }, new[] { 0, 0, 3, 9 } })
+        {
+            byte[] forward = new byte[3 * 10 * 10], backward = new byte[3 * 10 * 10];
+            ElneTroFrameExt.drawLine(ref forward, 10, 10, line[0], line[1], line[2], line[3], Color.Red);
+            ElneTroFrameExt.drawLine(ref backward, 10, 10, line[2], line[3], line[0], line[1], Color.Red);
+            Assert.Equal(forward, backward);
+        }
+        pic = new byte[3 * 10 * 10];
+        ElneTroFrameExt.drawLine(ref pic, 10, 10, 0, 9, 3, 0, Color.Red);     // steep and falling
+        Assert.True(red(0, 9));
         Assert.All(Enumerable.Range(0, 10), y => Assert.Single(Enumerable.Range(0, 10), x => red(x, y)));
         pic = new byte[3 * 10 * 10];
         ElneTroFrameExt.drawCircle(ref pic, 10, 10, 5, 5, 3, Color.Red);

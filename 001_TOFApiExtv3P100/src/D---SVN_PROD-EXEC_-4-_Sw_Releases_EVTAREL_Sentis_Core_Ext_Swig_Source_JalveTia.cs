@@ -323,7 +323,15 @@ namespace JalveTia
             }
             catch (ThreadAbortException)
             {
-                // NOP
+                // free the frames left unconverted
+                lock (framesToConvertQueue_)
+                {
+                    while (framesToConvertQueue_.Count > 0)
+                    {
+                        IntPtr p = framesToConvertQueue_.Dequeue();
+                        ElneTro.freeFrame(libName_, ref p);
+                    }
+                }
             }
             catch (Exception e)
             {
@@ -579,14 +587,14 @@ namespace JalveTia
 
         public Status open(DeviceType deviceTypeToOpen, Config config)
         {
-            deviceTypeFallback_ = deviceTypeToOpen;
-            libName_ = toLibName(deviceTypeToOpen);
-
             if (handle_ != 0)
             {
                 // Already opened, and not closed.
                 return Status.IllegalOperation;
             }
+
+            deviceTypeFallback_ = deviceTypeToOpen;
+            libName_ = toLibName(deviceTypeToOpen);
 
             infoEventExReceiver_ = new ElneTro.InfoEventExFunctionPointer(infoEventExReceiver);
             frameArrivedExReceiver_ = new ElneTro.FrameArrivedExFunctionPointer(frameArrivedExReceiver);
@@ -1572,6 +1580,11 @@ namespace JalveTia
                     registers.Add(new VoxelRegister(registerAddress + n, (ulong)values[n]));
                 }
             }
+            else
+            {
+                // the device type (set by getDeviceInfo) has no register class
+                return Status.NotSupported;
+            }
 
             return Status.Ok;
         }
@@ -1716,6 +1729,11 @@ namespace JalveTia
                 {
                     registers.Add(new VoxelRegister(registerAddress + n, values[n]));
                 }
+            }
+            else
+            {
+                // the device type (set by getDeviceInfo) has no register class
+                return Status.NotSupported;
             }
 
             return writeRegisters(registers);

@@ -439,6 +439,7 @@ namespace ElneTro
             }
             catch (InvalidOperationException e)
             {
+                tcpDataClient_.Close();
                 tcpDataClient_ = null;
                 tcpDataNetworkStream_ = null;
                 if (infoEvent != null)
@@ -447,6 +448,7 @@ namespace ElneTro
             }
             catch (SocketException e)
             {
+                tcpDataClient_.Close();
                 tcpDataClient_ = null;
                 tcpDataNetworkStream_ = null;
                 if (infoEvent != null)
@@ -762,8 +764,7 @@ namespace ElneTro
                                 if (parseData(tFrameData.ToArray(), 64, ref tFrame))
                                 {
                                     frame_ = tFrame;
-                                    if (frameArrived != null)
-                                        frameArrived(tFrame);
+                                    frameArrived?.Invoke(tFrame);
                                 }
                                 else
                                 {
@@ -820,11 +821,9 @@ namespace ElneTro
             catch (Exception e)
             {
                 if (infoEvent != null)
-                {
                     infoEvent("Fatal Error!!!", e);
-                    udpDataDisconnectOnly();
-                    udpDataThread_ = null;
-                }
+                udpDataDisconnectOnly();
+                udpDataThread_ = null;
             }
         }
 
@@ -863,8 +862,7 @@ namespace ElneTro
                         // Read preamble from  tcp endpoint
                         data = new byte[64];
 
-                        if (tcpDataNetworkStream_.Read(data, 0, 2) == 0)
-                            throw new System.IO.IOException("Connection closed by the sensor");
+                        readTcpData(data, 0, 2);
                         while (data[0] != 0xFF || data[1] != 0xFF)
                         {
                             data[0] = data[1];
@@ -873,10 +871,10 @@ namespace ElneTro
                         int n = 2;
                         int headerSize = 4;
                         while (n < headerSize)
-                            n += tcpDataNetworkStream_.Read(data, n, headerSize - n);
+                            n += readTcpData(data, n, headerSize - n);
                         headerSize = getHeaderLengthByVersion(((data[2]) << 8) | (data[3]));
                         while (n < headerSize)
-                            n += tcpDataNetworkStream_.Read(data, n, headerSize - n);
+                            n += readTcpData(data, n, headerSize - n);
 
                         frameTimeStamp = DateTime.Now;
                         lock (receivedFrameTimes_)
@@ -908,7 +906,7 @@ namespace ElneTro
                             int tTotalRead = 0;
 
                             while (tTotalRead < imageSize)
-                                tTotalRead += tcpDataNetworkStream_.Read(data, tTotalRead, imageSize - tTotalRead);
+                                tTotalRead += readTcpData(data, tTotalRead, imageSize - tTotalRead);
 
                             lock (producerFrameTimes_)
                             {
@@ -932,8 +930,7 @@ namespace ElneTro
                             if (parseData(data, 0, ref frame))
                             {
                                 frame_ = frame;
-                                if (frameArrived != null)
-                                    frameArrived(frame);
+                                frameArrived?.Invoke(frame);
                             }
                             else
                             {
@@ -983,12 +980,21 @@ namespace ElneTro
             catch (Exception e)
             {
                 if (infoEvent != null)
-                {
                     infoEvent("Fatal Error!!!", e);
-                    tcpDataDisconnectOnly();
-                    tcpDataThread_ = null;
-                }
+                tcpDataDisconnectOnly();
+                tcpDataThread_ = null;
             }
+        }
+
+        /// <summary>
+        /// Reads from the tcp data stream; a connection closed by the sensor throws
+        /// </summary>
+        private int readTcpData(byte[] data, int offset, int count)
+        {
+            int read = tcpDataNetworkStream_.Read(data, offset, count);
+            if (read == 0)
+                throw new System.IO.IOException("Connection closed by the sensor");
+            return read;
         }
 
         /// <summary>

@@ -186,7 +186,7 @@ namespace JalveTia
                 case RegisterAddress.CosArray1Q5Coef:
                     init(ra,
                          new string[]    { ra.ToString(), "x", "EvenQuadMap0", "x" },
-                         new ulong[]     { 65535, 65536, 14680064, 15728640 },
+                         new ulong[]     { 65535, 65536, 917504, 15728640 },
                          new bool[]      {  false, false, false, false },
                          new double[]    {  1, 1, 1, 1 });
                     break;
@@ -227,7 +227,7 @@ namespace JalveTia
                 case RegisterAddress.PixelDataSize:
                     init(ra,
                          new string[]    { "x", ra.ToString(), "x" },
-                         new ulong[]     { 1792, 30720, 16744448 },
+                         new ulong[]     { 2047, 30720, 16744448 },
                          new bool[]      {  false, false, false },
                          new double[]    {  1, 1, 1 });
                     break;
@@ -277,7 +277,7 @@ namespace JalveTia
                 case RegisterAddress.Reg32:
                     init(ra,
                          new string[]    { "x", "AdcInputSel", "x" },
-                         new ulong[]     { 1, 6, 16776192 },
+                         new ulong[]     { 1, 6, 16777208 },
                          new bool[]      {  false, false, false},
                          new double[]    {  1, 1, 1 });
                     break;
@@ -285,7 +285,7 @@ namespace JalveTia
                 case RegisterAddress.Reg33:
                     init(ra,
                          new string[]    { "SysClkFreq", "IllumDutyCycle1","x" },
-                         new ulong[]     { 63, 960, 16777208 },
+                         new ulong[]     { 63, 960, 16776192 },
                          new bool[]      {  false, false,false },
                          new double[]    {  1, 1, 1 });
                     break;

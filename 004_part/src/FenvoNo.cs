@@ -63,7 +63,7 @@ namespace FenvoNo
             ResponseHeaderCrcErr = 0x100,
             ResponseDataCrcErr = 0x101,
             ResponseTimeOut = 0x102,
-            Busy = 0x102
+            Busy = 0x103
         };
         public enum ConnectionMode { Tcp }
         public enum CrcMode { NoCrc, Crc32, RndCrc }
@@ -169,6 +169,7 @@ namespace FenvoNo
             port = 10001;
             connectionMode = ConnectionMode.Tcp;
             connectionTimeout = -1;
+            nofTriesPerTask = 3;
 
             //Init
             tasks_ = new Queue<Task>();
@@ -261,11 +262,13 @@ namespace FenvoNo
             catch (InvalidOperationException ex)
             {
                 if (InfoEvent != null) InfoEvent("Tcp control: Could not connect to " + endpoint.ToString(), ex);
+                tcpClient_.Close();
                 tcpClient_ = null;
             }
             catch (SocketException ex)
             {
                 if (InfoEvent != null) InfoEvent("Tcp control: Could not connect to " + endpoint.ToString(), ex);
+                tcpClient_.Close();
                 tcpClient_ = null;
             }
             catch (TimeoutException ex)
@@ -435,7 +438,10 @@ namespace FenvoNo
                         }
                         else
                         {
-                            taskResults_.Enqueue(taskResult);
+                            //discard the old ones
+                            DateTime dtRec = taskResult.timeReceived.AddSeconds(1.500);
+                            if (dtRec.Ticks > DateTime.Now.Ticks)
+                                taskResults_.Enqueue(taskResult);
                         }
                     }
                 }
@@ -472,6 +478,7 @@ namespace FenvoNo
                 {
                     tasks_.Enqueue(task);
                 }
+                else if (responseArrived != null) responseArrived.Invoke(new TaskResult { task = task, errorCode = ErrorCode.ResponseTimeOut });
             }
         }
 
@@ -496,6 +503,7 @@ namespace FenvoNo
                 {
                     tasks_.Enqueue(task);
                 }
+                else if (responseArrived != null) responseArrived.Invoke(new TaskResult { task = task, errorCode = ErrorCode.ResponseTimeOut });
             }
         }
         #endregion Methods for reading from connection
@@ -513,6 +521,7 @@ namespace FenvoNo
                 {
                     tasks_.Enqueue(task);
                 }
+                else if (responseArrived != null) responseArrived.Invoke(new TaskResult { task = task, errorCode = ErrorCode.ResponseTimeOut });
             }
         }
 
@@ -527,6 +536,7 @@ namespace FenvoNo
                 {
                     tasks_.Enqueue(task);
                 }
+                else if (responseArrived != null) responseArrived.Invoke(new TaskResult { task = task, errorCode = ErrorCode.ResponseTimeOut });
             }
         }
 
@@ -564,6 +574,7 @@ namespace FenvoNo
                 {
                     tasks_.Enqueue(task);
                 }
+                else if (responseArrived != null) responseArrived.Invoke(new TaskResult { task = task, errorCode = ErrorCode.ResponseTimeOut });
             }
         }
 
@@ -816,7 +827,7 @@ namespace FenvoNo
                         try
                         {
                             taskTry++;
-                            if ((taskTry >= nofTriesPerTask))
+                            if ((taskTry > nofTriesPerTask))
                             {
                                 if (InfoEvent != null) InfoEvent("Aborted task: " + task.Value.cmd + " (after " + (taskTry - 1) + " attempts)", null);
                                 task = null;
@@ -917,7 +928,12 @@ namespace FenvoNo
                                             byte_read_length = 3;
                                             while (byte_read_length < header_byte_count)
                                             {
-                                                byte_read_length += tcpStream_.Read(tcpStreamReadBuffer, byte_read_length, header_byte_count - byte_read_length);
+                                                int read = tcpStream_.Read(tcpStreamReadBuffer, byte_read_length, header_byte_count - byte_read_length);
+                                                if (read <= 0)
+                                                {
+                                                    throw new System.IO.IOException("Connection closed while reading response header");
+                                                }
+                                                byte_read_length += read;
                                             }
 
                                             TaskResult taskResult = new TaskResult();

@@ -896,7 +896,7 @@ namespace FenvoNo
                 {
                     valid_bits |= mask;
                 }
-                this.valueRaw_ = value;
+                this.valueRaw_ = value & valid_bits;
             }
         }
 

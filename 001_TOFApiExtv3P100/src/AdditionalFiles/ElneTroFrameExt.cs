@@ -1170,7 +1170,7 @@ namespace JalveTia
             else             // Normal Line
                 m = (double)deltaY / (double)deltaX;
 
-            if (m <= 1)
+            if (Math.Abs(m) <= 1)
             {
                 int leftX = x0, rightX = x1;
                 if (x0 > x1)
@@ -1178,17 +1178,17 @@ namespace JalveTia
                     leftX = x1;
                     rightX = x0;
                 }
-                double yPos = y0;
+                double yPos = (x0 > x1) ? y1 : y0;
                 for (int z = leftX; z <= rightX; z++)
                 {
                     yPos += m;
                     drawPixel(ref pic, xRes, yRes, z, (int)yPos, c);
                 }
             }
-            else if (m > 1)
+            else
             {
-                double xPos = x0;
-                for (int z = y0; z <= y1; z++)
+                double xPos = (y0 > y1) ? x1 : x0;
+                for (int z = Math.Min(y0, y1); z <= Math.Max(y0, y1); z++)
                 {
                     xPos += (1 / m);
                     drawPixel(ref pic, xRes, yRes, (int)xPos, z, c);

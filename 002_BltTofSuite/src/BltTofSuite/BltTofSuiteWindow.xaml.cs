@@ -313,7 +313,9 @@ namespace Blt_Tof_Suite
                     if (par.StartsWith("device="))
                     {
                         par = par.Substring("device=".Length);
-                        comboDeviceTypeToOpen.SelectedItem = ((JalveTia.DeviceType)Enum.Parse(typeof(JalveTia.DeviceType), par)).ToString();
+                        JalveTia.DeviceType deviceType;
+                        if (Enum.TryParse(par, out deviceType))
+                            comboDeviceTypeToOpen.SelectedItem = deviceType.ToString();
                     }
                     if (par.StartsWith("udpDataIp="))
                     {
@@ -418,9 +420,9 @@ namespace Blt_Tof_Suite
                         cbUseFrameArrived.IsChecked = (par == "false") ? false : true;
                     }
 
-                    if (par.StartsWith("connectionAttempts="))
+                    if (par.StartsWith("bltstreamFilename="))
                     {
-                        par = par.Substring("connectionAttempts=".Length);
+                        par = par.Substring("bltstreamFilename=".Length);
                         tbBltstreamFilename.Text = par;
                     }
                 }
@@ -895,6 +897,8 @@ namespace Blt_Tof_Suite
             while (jalveTia_.isConnected)
             {
                 Thread.Sleep(200);
+                // let the connection monitor's pending Dispatcher.Invoke run, so that it can go on to close
+                Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
             }
 
             if (connectionMonitorThread_ != null)
@@ -1380,6 +1384,7 @@ namespace Blt_Tof_Suite
             if (tbUdpControlOutIpAddr.Text.Trim() == "")
             {
                 config_.udpControlOutIpAddr = null;
+                addrToPing0_ = IPAddress.None;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.White;
                 return;
             }
@@ -1477,6 +1482,7 @@ namespace Blt_Tof_Suite
             if (tbTcpDeviceIpAddr.Text.Trim() == "")
             {
                 config_.tcpDeviceIpAddr = null;
+                addrToPing2_ = IPAddress.None;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.White;
                 return;
             }

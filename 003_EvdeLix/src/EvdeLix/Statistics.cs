@@ -39,10 +39,10 @@ namespace EvdeLix
                 {
                     value = 1;
                 }
-                lock (this)
+                lock (_list)
                 {
                     _size = value;
-                    while (_list.Count >= _size)
+                    while (_list.Count > _size)
                     {
                         _list.RemoveAt(0);
                     }
@@ -72,6 +72,7 @@ namespace EvdeLix
         public Statistics()
         {
             _list = new List<ListElement>();
+            MaxSize = 1;
         }
 
         /// <summary>
@@ -91,7 +92,7 @@ namespace EvdeLix
         {
             lock(_list)
             {
-                _list = new List<ListElement>();
+                _list.Clear();
             }
         }
 

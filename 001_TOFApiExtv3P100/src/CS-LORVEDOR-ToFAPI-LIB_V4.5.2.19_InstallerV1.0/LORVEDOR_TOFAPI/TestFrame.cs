@@ -319,7 +319,11 @@ namespace ElneTro
             BitmapData bmpData = bmpOut.LockBits(new Rectangle(0, 0, bloatFactor * xRes, bloatFactor * yRes),  ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
             // - finally copy colors into bmp and unlock it
-            Marshal.Copy(rawList_.ToArray(), 0, bmpData.Scan0, rawList_.Count);
+            byte[] bytes = rawList_.ToArray();
+            for (int row = 0; row < bloatFactor * yRes; row++)
+            {
+                Marshal.Copy(bytes, row * 3 * bloatFactor * xRes, bmpData.Scan0 + row * bmpData.Stride, 3 * bloatFactor * xRes);
+            }
 
             bmpOut.UnlockBits(bmpData);
 

@@ -27,11 +27,11 @@ namespace JalveTia
                 {
                     value = 1;
                 }
-                lock (this)
+                lock (this._list)
                 {
                     this._size = value;
                     // resize list if it's too big
-                    while (this._list.Count >= this._size)
+                    while (this._list.Count > this._size)
                     {
                         // remove first item
                         this._list.RemoveAt(0);
@@ -167,6 +167,7 @@ namespace JalveTia
         public Statistics()
         {
             this._list = new List<ListElement>();
+            this.MaxSize = 1;
         }
 
         /// <summary>
@@ -186,7 +187,7 @@ namespace JalveTia
         {
             lock (this._list)
             {
-                this._list = new List<ListElement>();
+                this._list.Clear();
             }
         }
 

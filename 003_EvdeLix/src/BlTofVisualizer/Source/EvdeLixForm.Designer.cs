@@ -180,7 +180,7 @@ namespace EvdeLix {
             // label1
             // 
             this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(5, LED_TEMP_THRESH_1);
+            this.label1.Location = new System.Drawing.Point(5, 70);
             this.label1.Margin = new System.Windows.Forms.Padding(6, 0, 6, 0);
             this.label1.Name = "label1";
             this.label1.Size = new System.Drawing.Size(132, 17);
@@ -977,7 +977,7 @@ namespace EvdeLix {
             this.groupDataHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.groupDataHeader.Location = new System.Drawing.Point(7, 636);
             this.groupDataHeader.Name = "groupDataHeader";
-            this.groupDataHeader.Size = new System.Drawing.Size(784, LED_TEMP_THRESH_1);
+            this.groupDataHeader.Size = new System.Drawing.Size(784, 70);
             this.groupDataHeader.TabIndex = 23;
             this.groupDataHeader.TabStop = false;
             this.groupDataHeader.Text = "Data header information";

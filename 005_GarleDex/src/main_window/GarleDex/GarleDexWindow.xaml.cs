@@ -669,6 +669,10 @@ namespace GarleDex
                 //in case of a ping exception return false as well
                 return false;
             }
+            finally
+            {
+                pinger.Dispose();
+            }
         }
 
 

@@ -239,6 +239,7 @@ namespace EvdeLix
                 pbImagePic0.Width = width0;
                 pbImagePic0.Height = height0;
                 pbImagePic0.WaitOnLoad = true;
+                if (pbImagePic0.Image != null) pbImagePic0.Image.Dispose();
                 pbImagePic0.Image = pic0;
 
                 pbImagePic1.Width = width1;
@@ -246,6 +247,7 @@ namespace EvdeLix
                 lbPic1Name.Left = pbImagePic0.Right + 5;
                 pbImagePic1.Left = pbImagePic0.Right + 5;
                 pbImagePic1.WaitOnLoad = true;
+                if (pbImagePic1.Image != null) pbImagePic1.Image.Dispose();
                 pbImagePic1.Image = pic1;
 
                 // update common image parameters

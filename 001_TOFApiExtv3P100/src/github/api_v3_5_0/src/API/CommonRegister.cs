@@ -748,7 +748,7 @@ namespace JalveTia
                 case RegisterAddress.TempDevConfig7:
                 case RegisterAddress.TempDevConfig8:
                 case RegisterAddress.TempDevConfig9: init(ra, new[] { "enablePen", "EnableLedSegment1", "EnableLedSegment2", "EnableLedSegment3", "EnableLedSegment4", "FanOverride", "x" },
-                                                                         new[] { 0x1ul, 0x2ul, 0x4ul, 0x8ul, 0x10ul, 0x20ul, 0xfff8ul },
+                                                                         new[] { 0x1ul, 0x2ul, 0x4ul, 0x8ul, 0x10ul, 0x20ul, 0xffc0ul },
                                                                          new[] { false, false, false, false, false, false, false },
                                                                          new[] { 1.0, 1.0, 1.0, 1.0, 1.0, 1.0, 1.0 }); break;
                 case RegisterAddress.TempDevSysStatus0:
