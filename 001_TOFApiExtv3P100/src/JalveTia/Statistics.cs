@@ -234,7 +234,7 @@ namespace JalveTia
 
             foreach (uint value in data)
             {
-                list.Add((double)value);
+                list.Add(value);
             }
             this.AddElementRingBuffering(list, xres, yres, DateTime.Now);
         }
@@ -250,7 +250,7 @@ namespace JalveTia
 
             foreach (int value in data)
             {
-                list.Add((double)value);
+                list.Add(value);
             }
             this.AddElementRingBuffering(list, xres, yres, DateTime.Now);
         }
@@ -266,7 +266,7 @@ namespace JalveTia
 
             foreach (uint value in data)
             {
-                list.Add((double)value);
+                list.Add(value);
             }
             this.AddElement(list, xres, yres, DateTime.Now);
         }
@@ -281,7 +281,7 @@ namespace JalveTia
             List<double> list = new List<double>(data.Count);
             foreach (int value in data)
             {
-                list.Add((double)value);
+                list.Add(value);
             }
             this.AddElement(list, xres, yres, DateTime.Now);
         }
@@ -297,7 +297,7 @@ namespace JalveTia
 
             foreach (ushort value in data)
             {
-                list.Add((double)value);
+                list.Add(value);
             }
             this.AddElement(list, xres, yres, DateTime.Now);
         }
@@ -313,7 +313,7 @@ namespace JalveTia
 
             foreach (float value in data)
             {
-                list.Add((double)value);
+                list.Add(value);
             }
             this.AddElement(list, xres, yres, DateTime.Now);
         }
