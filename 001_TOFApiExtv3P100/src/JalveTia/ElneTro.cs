@@ -1846,12 +1846,10 @@ namespace JalveTia {
         if (varName == null) {
           throw new ArgumentNullException("just 'cause of compiler warning");
         }
-        Byte ptrFlag = configStruct.pointer;
-        if (ptrFlag > 0) { 
-          IntPtr ptr_ = Marshal.ReadIntPtr(btaConfigStructPtr);
-          Marshal.FreeHGlobal(ptr_);
+        if (configStruct.pointer > 0) { 
+          Marshal.FreeHGlobal(Marshal.ReadIntPtr(btaConfigStructPtr));
         }
-        btaConfigStructPtr += (int)bytesPerField;
+        btaConfigStructPtr += bytesPerField;
         configStructPtr += Marshal.SizeOf(typeof(JalveTia.ConfigStructOrg));
       }
       Marshal.FreeHGlobal(config);
@@ -1941,9 +1939,9 @@ namespace JalveTia {
     public static ElneTroFrameExt toElneTroFrameExt(ElneTro.Frame frame) {
       try {
         var frameExt = new ElneTroFrameExt();
-        frameExt.firmwareVersionMajor = (byte)(frame.firmwareVersionMajor);
-        frameExt.firmwareVersionMinor = (byte)(frame.firmwareVersionMinor);
-        frameExt.firmwareVersionNonFunc = (byte)(frame.firmwareVersionNonFunc);
+        frameExt.firmwareVersionMajor = frame.firmwareVersionMajor;
+        frameExt.firmwareVersionMinor = frame.firmwareVersionMinor;
+        frameExt.firmwareVersionNonFunc = frame.firmwareVersionNonFunc;
         frameExt.mainTemp = frame.mainTemp;
         frameExt.ledTemp = frame.ledTemp;
         frameExt.genericTemp = frame.genericTemp;
@@ -2013,8 +2011,7 @@ namespace JalveTia {
                 case DataFormat.Float24:
                   throw new NotSupportedException();
                 case DataFormat.UInt32:
-                  var a = (UInt32)Marshal.PtrToStructure(dataPtr, typeof(UInt32));
-                  channelExt.data.Add(factor * a);
+                  channelExt.data.Add(factor * (UInt32)Marshal.PtrToStructure(dataPtr, typeof(UInt32)));
                   dataPtr = dataPtr + 4;
                   break;
                 case DataFormat.SInt32:
@@ -2022,8 +2019,7 @@ namespace JalveTia {
                   byteCnt += 4;
                   break;
                 case DataFormat.Float32:
-                  var b = (Single)Marshal.PtrToStructure(dataPtr, typeof(Single));
-                  channelExt.data.Add(factor * b);
+                  channelExt.data.Add(factor * (Single)Marshal.PtrToStructure(dataPtr, typeof(Single)));
                   dataPtr = dataPtr + 4;
                   byteCnt += 4;
                   break;
