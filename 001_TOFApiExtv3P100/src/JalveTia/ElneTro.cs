@@ -826,27 +826,27 @@ namespace JalveTia {
       return 0;
     }
 
-    public static Status setKeepAliveMsgInterval(String libName, uint handle, float p)
+    public static Status setKeepAliveMsgInterval(String libName, uint handle, float interval)
     {
       if (libName == BTA_ETH_LIB_NAME)
       {
-        return BTAETHsetKeepAliveMsgInterval(handle, p);
+        return BTAETHsetKeepAliveMsgInterval(handle, interval);
       }
       else if (libName == BTA_P100_LIB_NAME)
       {
-        return BTAP100setKeepAliveMsgInterval(handle, p);
+        return BTAP100setKeepAliveMsgInterval(handle, interval);
       }
       else if (libName == BTA_UART_LIB_NAME)
       {
-        return BTAUARTsetKeepAliveMsgInterval(handle, p);
+        return BTAUARTsetKeepAliveMsgInterval(handle, interval);
       }
       else if (libName == BTA_UVC_LIB_NAME)
       {
-        return BTAUVCsetKeepAliveMsgInterval(handle, p);
+        return BTAUVCsetKeepAliveMsgInterval(handle, interval);
       }
       else if (libName == BTA_STREAM_LIB_NAME)
       {
-        return BTASTREAMsetKeepAliveMsgInterval(handle, p);
+        return BTASTREAMsetKeepAliveMsgInterval(handle, interval);
       }
       return Status.IllegalOperation;
     }
@@ -2056,44 +2056,44 @@ namespace JalveTia {
         }
 
         if (phase0 >= 0 && phase90 >= 0 && phase180 >= 0 && phase270 >= 0) { 
-          var ch1 = new ElneTroFrameExt.Channel();
-          ch1.id = ChannelId.Phase;
-          ch1.integrationTime = frameExt.channelExts[0].integrationTime;
-          ch1.modulationFrequency = frameExt.channelExts[0].modulationFrequency;
-          ch1.postProcessingNotes = "PhaseCalcByRaw";
-          ch1.unit = Unit.UnitLess;
-          ch1.xRes = frameExt.channelExts[0].xRes;
-          ch1.yRes = frameExt.channelExts[0].yRes;
-          ch1.data = new List<float>(ch1.xRes * ch1.yRes);
-          var ch2 = new ElneTroFrameExt.Channel();
-          ch2.id = ChannelId.Amplitude;
-          ch2.integrationTime = frameExt.channelExts[0].integrationTime;
-          ch2.modulationFrequency = frameExt.channelExts[0].modulationFrequency;
-          ch2.postProcessingNotes = "AmplitudeCalcByRaw";
-          ch2.unit = Unit.UnitLess;
-          ch2.xRes = frameExt.channelExts[0].xRes;
-          ch2.yRes = frameExt.channelExts[0].yRes;
-          ch2.data = new List<float>(ch2.xRes * ch2.yRes);
+          var phaseChannel = new ElneTroFrameExt.Channel();
+          phaseChannel.id = ChannelId.Phase;
+          phaseChannel.integrationTime = frameExt.channelExts[0].integrationTime;
+          phaseChannel.modulationFrequency = frameExt.channelExts[0].modulationFrequency;
+          phaseChannel.postProcessingNotes = "PhaseCalcByRaw";
+          phaseChannel.unit = Unit.UnitLess;
+          phaseChannel.xRes = frameExt.channelExts[0].xRes;
+          phaseChannel.yRes = frameExt.channelExts[0].yRes;
+          phaseChannel.data = new List<float>(phaseChannel.xRes * phaseChannel.yRes);
+          var amplitudeChannel = new ElneTroFrameExt.Channel();
+          amplitudeChannel.id = ChannelId.Amplitude;
+          amplitudeChannel.integrationTime = frameExt.channelExts[0].integrationTime;
+          amplitudeChannel.modulationFrequency = frameExt.channelExts[0].modulationFrequency;
+          amplitudeChannel.postProcessingNotes = "AmplitudeCalcByRaw";
+          amplitudeChannel.unit = Unit.UnitLess;
+          amplitudeChannel.xRes = frameExt.channelExts[0].xRes;
+          amplitudeChannel.yRes = frameExt.channelExts[0].yRes;
+          amplitudeChannel.data = new List<float>(amplitudeChannel.xRes * amplitudeChannel.yRes);
           for (int i = 0; i < frameExt.channelExts[phase0].data.Count; ++i) {
             double dx = frameExt.channelExts[phase180].data[i] - frameExt.channelExts[phase0].data[i];
             double dy = frameExt.channelExts[phase270].data[i] - frameExt.channelExts[phase90].data[i];
             float factor_mm = 7494.811F;
-            if (ch1.modulationFrequency != 0) {
-              factor_mm = 149896220F/(ch1.modulationFrequency/1000F);
+            if (phaseChannel.modulationFrequency != 0) {
+              factor_mm = 149896220F/(phaseChannel.modulationFrequency/1000F);
             }
             float distance_mm = (float)(Math.Atan2(dx, dy) + Math.PI)*factor_mm/(float)(Math.PI*2);
             float amplitude = (float)Math.Sqrt(dx*dx + dy*dy);
             if (amplitude < 300F) {
-              ch1.data.Add(65535F);
+              phaseChannel.data.Add(65535F);
             } else if (amplitude > 15000) {
-              ch1.data.Add(0F);
+              phaseChannel.data.Add(0F);
             } else{
-              ch1.data.Add(distance_mm);
+              phaseChannel.data.Add(distance_mm);
             }
-            ch2.data.Add(amplitude);
+            amplitudeChannel.data.Add(amplitude);
           }
-          frameExt.channelExts.Add(ch1);
-          frameExt.channelExts.Add(ch2);
+          frameExt.channelExts.Add(phaseChannel);
+          frameExt.channelExts.Add(amplitudeChannel);
         }
         return frameExt;
       }
