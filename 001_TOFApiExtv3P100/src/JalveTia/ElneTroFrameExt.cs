@@ -73,9 +73,9 @@ namespace JalveTia
             if (frameExt.channelExts != null)
             {
                 this.channelExts = new List<Channel>(frameExt.channelExts.Count);
-                foreach (Channel frame in frameExt.channelExts)
+                foreach (Channel channel in frameExt.channelExts)
                 {
-                    this.channelExts.Add(frame.clone());
+                    this.channelExts.Add(channel.clone());
                 }
             }
             this.timeStampLocal = frameExt.timeStampLocal;
@@ -314,30 +314,30 @@ namespace JalveTia
                         #endregion
                         if (!found)
                         {
-                            Int64 ___value___ = (Int64)((c.data[i] - d_rangeMin) * 65535 / d_delta);
-                            if (___value___ < 0)
+                            Int64 value = (Int64)((c.data[i] - d_rangeMin) * 65535 / d_delta);
+                            if (value < 0)
                             {
-                                ___value___ = 0;
+                                value = 0;
                             }
-                            else if (___value___ > 65535)
+                            else if (value > 65535)
                             {
-                                ___value___ = 65535;
+                                value = 65535;
                             }
-                            ___value___ = ___value___ * loopRange;
-                            while (___value___ > 65535)
+                            value = value * loopRange;
+                            while (value > 65535)
                             {
-                                ___value___ -= 65535; //wrap colors
+                                value -= 65535; //wrap colors
                             }
                             switch (bmpMode)
                             {
                                 case ColorMode.Monochrome:
                                     {
-                                        ___value___ = (byte)(___value___ >> 8);
+                                        value = (byte)(value >> 8);
                                         for (int j = 0; j < bloatFactor; j++)
                                         {
-                                            bytes[index++] = (byte)___value___;
-                                            bytes[index++] = (byte)___value___;
-                                            bytes[index++] = (byte)___value___;
+                                            bytes[index++] = (byte)value;
+                                            bytes[index++] = (byte)value;
+                                            bytes[index++] = (byte)value;
                                         }
                                         break;
                                     }
@@ -345,31 +345,31 @@ namespace JalveTia
                                     {
                                         const Int64 zeroPos = 1 * 65535 / 3;
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
                                             red = 255;
-                                            green = (byte)(___value___ * 255 / zeroPos);
+                                            green = (byte)(value * 255 / zeroPos);
                                             blue = 0;
                                         }
-                                        else if (___value___ <= zeroPos + zeroPos / 2)
+                                        else if (value <= zeroPos + zeroPos / 2)
                                         {
-                                            ___value___ -= zeroPos;
-                                            red = (byte)(255 - ___value___ * 255 / (zeroPos / 2));
+                                            value -= zeroPos;
+                                            red = (byte)(255 - value * 255 / (zeroPos / 2));
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 2 * zeroPos)
+                                        else if (value <= 2 * zeroPos)
                                         {
-                                            ___value___ -= zeroPos + zeroPos / 2;
+                                            value -= zeroPos + zeroPos / 2;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255 / (zeroPos / 2));
+                                            blue = (byte)(value * 255 / (zeroPos / 2));
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 2 * zeroPos;
+                                            value -= 2 * zeroPos;
                                             red = 0;
-                                            green = (byte)(255 - ___value___ * 255 / zeroPos);
+                                            green = (byte)(255 - value * 255 / zeroPos);
                                             blue = 255;
                                         }
                                         for (int j = 0; j < bloatFactor; j++)
@@ -385,31 +385,31 @@ namespace JalveTia
                                         const Int64 segLength = 65535 / 4;
                                         const Int64 zeroPos = 1 * 65535 / 4;
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 2 * 65535 / 4)
+                                        else if (value <= 2 * 65535 / 4)
                                         {
-                                            ___value___ -= segLength;
-                                            red = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            value -= segLength;
+                                            red = (byte)(255U - value * 255U / zeroPos);
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 3 * 65535 / 4)
+                                        else if (value <= 3 * 65535 / 4)
                                         {
-                                            ___value___ -= 2 * 65535 / 4;
+                                            value -= 2 * 65535 / 4;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / zeroPos);
+                                            blue = (byte)(value * 255U / zeroPos);
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 3 * 65535 / 4;
+                                            value -= 3 * 65535 / 4;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
                                         for (int j = 0; j < bloatFactor; j++)
@@ -425,38 +425,38 @@ namespace JalveTia
                                         const Int64 segLength = 65535 / 5;
                                         const Int64 zeroPos = 1 * 65535 / 5;
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
                                             red = 255;
                                             green = 0;
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 2 * zeroPos)
+                                        else if (value <= 2 * zeroPos)
                                         {
-                                            ___value___ -= segLength;
+                                            value -= segLength;
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 3 * zeroPos)
+                                        else if (value <= 3 * zeroPos)
                                         {
-                                            ___value___ -= 2 * segLength;
-                                            red = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            value -= 2 * segLength;
+                                            red = (byte)(255U - value * 255U / zeroPos);
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 4 * zeroPos)
+                                        else if (value <= 4 * zeroPos)
                                         {
-                                            ___value___ -= 3 * segLength;
+                                            value -= 3 * segLength;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / zeroPos);
+                                            blue = (byte)(value * 255U / zeroPos);
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 4 * segLength;
+                                            value -= 4 * segLength;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
                                         for (int j = 0; j < bloatFactor; j++)
@@ -472,46 +472,46 @@ namespace JalveTia
                                         const Int64 segLength = 65535 / 6;
                                         const Int64 zeroPos = 1 * 65535 / 6;
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
                                             red = 255;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
-                                        else if (___value___ <= 2 * 65535 / 6)
+                                        else if (value <= 2 * 65535 / 6)
                                         {
-                                            ___value___ -= segLength;
+                                            value -= segLength;
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 3 * 65535 / 6)
+                                        else if (value <= 3 * 65535 / 6)
                                         {
-                                            ___value___ -= 2 * 65535 / 6;
-                                            red = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            value -= 2 * 65535 / 6;
+                                            red = (byte)(255U - value * 255U / zeroPos);
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 4 * 65535 / 6)
+                                        else if (value <= 4 * 65535 / 6)
                                         {
-                                            ___value___ -= 3 * 65535 / 6;
+                                            value -= 3 * 65535 / 6;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / zeroPos);
+                                            blue = (byte)(value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 5 * 65535 / 6)
+                                        else if (value <= 5 * 65535 / 6)
                                         {
-                                            ___value___ -= 4 * 65535 / 6;
+                                            value -= 4 * 65535 / 6;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 5 * 65535 / 6;
+                                            value -= 5 * 65535 / 6;
                                             red = 0;
                                             green = 0;
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos * 8 / 10);
+                                            blue = (byte)(255U - value * 255U / zeroPos * 8 / 10);
                                         }
                                         for (int j = 0; j < bloatFactor; j++)
                                         {
@@ -526,53 +526,53 @@ namespace JalveTia
                                         const Int64 segLength = 65535 / 7;
                                         const Int64 zeroPos = 1 * 65535 / 7;
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
                                             red = 255;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
-                                        else if (___value___ <= 2 * zeroPos)
+                                        else if (value <= 2 * zeroPos)
                                         {
-                                            ___value___ -= segLength;
+                                            value -= segLength;
                                             red = 255;
                                             green = 0;
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 3 * zeroPos)
+                                        else if (value <= 3 * zeroPos)
                                         {
-                                            ___value___ -= 2 * segLength;
+                                            value -= 2 * segLength;
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 4 * zeroPos)
+                                        else if (value <= 4 * zeroPos)
                                         {
-                                            ___value___ -= 3 * segLength;
-                                            red = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            value -= 3 * segLength;
+                                            red = (byte)(255U - value * 255U / zeroPos);
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 5 * zeroPos)
+                                        else if (value <= 5 * zeroPos)
                                         {
-                                            ___value___ -= 4 * segLength;
+                                            value -= 4 * segLength;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / zeroPos);
+                                            blue = (byte)(value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 6 * zeroPos)
+                                        else if (value <= 6 * zeroPos)
                                         {
-                                            ___value___ -= 5 * segLength;
+                                            value -= 5 * segLength;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 6 * segLength;
+                                            value -= 6 * segLength;
                                             red = 0;
                                             green = 0;
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos * 7 / 10);
+                                            blue = (byte)(255U - value * 255U / zeroPos * 7 / 10);
                                         }
                                         for (int j = 0; j < bloatFactor; j++)
                                         {
@@ -587,38 +587,38 @@ namespace JalveTia
                                         const Int64 segLength = 65535 / 5;
                                         const Int64 zeroPos = 1 * 65535 / 5;
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
-                                            red = (byte)(___value___ * 255U / zeroPos);
+                                            red = (byte)(value * 255U / zeroPos);
                                             green = 0;
                                             blue = 255;
                                         }
-                                        else if (___value___ <= 2 * zeroPos)
+                                        else if (value <= 2 * zeroPos)
                                         {
-                                            ___value___ -= segLength;
+                                            value -= segLength;
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 3 * zeroPos)
+                                        else if (value <= 3 * zeroPos)
                                         {
-                                            ___value___ -= 2 * segLength;
-                                            red = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            value -= 2 * segLength;
+                                            red = (byte)(255U - value * 255U / zeroPos);
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 4 * zeroPos)
+                                        else if (value <= 4 * zeroPos)
                                         {
-                                            ___value___ -= 3 * segLength;
+                                            value -= 3 * segLength;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / zeroPos);
+                                            blue = (byte)(value * 255U / zeroPos);
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 4 * segLength;
+                                            value -= 4 * segLength;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
                                         for (int j = 0; j < bloatFactor; j++)
@@ -636,81 +636,81 @@ namespace JalveTia
                                         const Int64 zeroPosHalf = 1 * 65535 / 18;
 
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPos)
+                                        if (value <= zeroPos)
                                         {
                                             red = 255;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
-                                        else if (___value___ <= 2 * 65535 / 9)
+                                        else if (value <= 2 * 65535 / 9)
                                         {
-                                            ___value___ -= segLength;
+                                            value -= segLength;
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 5 * 65535 / 18)
+                                        else if (value <= 5 * 65535 / 18)
                                         {
-                                            ___value___ -= 2 * 65535 / 9;
-                                            red = (byte)(255U - ___value___ * 255U / (zeroPosHalf));
+                                            value -= 2 * 65535 / 9;
+                                            red = (byte)(255U - value * 255U / (zeroPosHalf));
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 3 * 65535 / 9)
+                                        else if (value <= 3 * 65535 / 9)
                                         {
-                                            ___value___ -= 5 * 65535 / 18;
+                                            value -= 5 * 65535 / 18;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / (zeroPosHalf));
+                                            blue = (byte)(value * 255U / (zeroPosHalf));
                                         }
-                                        else if (___value___ <= 4 * 65535 / 9)
+                                        else if (value <= 4 * 65535 / 9)
                                         {
-                                            ___value___ -= 3 * 65535 / 9;
+                                            value -= 3 * 65535 / 9;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
-                                        else if (___value___ <= 5 * 65535 / 9)
+                                        else if (value <= 5 * 65535 / 9)
                                         {
-                                            ___value___ -= 4 * 65535 / 9;
-                                            red = (byte)(___value___ * 255U / zeroPos);
+                                            value -= 4 * 65535 / 9;
+                                            red = (byte)(value * 255U / zeroPos);
                                             green = 0;
                                             blue = 255;
                                         }
-                                        else if (___value___ <= 6 * 65535 / 9)
+                                        else if (value <= 6 * 65535 / 9)
                                         {
-                                            ___value___ -= 5 * 65535 / 9;
+                                            value -= 5 * 65535 / 9;
                                             red = 255;
-                                            green = (byte)(___value___ * 255U / zeroPos);
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(value * 255U / zeroPos);
+                                            blue = (byte)(255U - value * 255U / zeroPos);
                                         }
-                                        else if (___value___ <= 13 * 65535 / 18)
+                                        else if (value <= 13 * 65535 / 18)
                                         {
-                                            ___value___ -= 6 * 65535 / 9;
-                                            red = (byte)(255U - ___value___ * 255U / zeroPosHalf);
+                                            value -= 6 * 65535 / 9;
+                                            red = (byte)(255U - value * 255U / zeroPosHalf);
                                             green = 255;
                                             blue = 0;
                                         }
-                                        else if (___value___ <= 7 * 65535 / 9)
+                                        else if (value <= 7 * 65535 / 9)
                                         {
-                                            ___value___ -= 13 * 65535 / 18;
+                                            value -= 13 * 65535 / 18;
                                             red = 0;
                                             green = 255;
-                                            blue = (byte)(___value___ * 255U / (zeroPosHalf));
+                                            blue = (byte)(value * 255U / (zeroPosHalf));
                                         }
-                                        else if (___value___ <= 8 * 65535 / 9)
+                                        else if (value <= 8 * 65535 / 9)
                                         {
-                                            ___value___ -= 7 * 65535 / 9;
+                                            value -= 7 * 65535 / 9;
                                             red = 0;
-                                            green = (byte)(255U - ___value___ * 255U / zeroPos);
+                                            green = (byte)(255U - value * 255U / zeroPos);
                                             blue = 255;
                                         }
                                         else //<= 65535
                                         {
-                                            ___value___ -= 8 * 65535 / 9;
+                                            value -= 8 * 65535 / 9;
                                             red = 0;
                                             green = 0;
-                                            blue = (byte)(255U - ___value___ * 255U / zeroPos * 7 / 10);
+                                            blue = (byte)(255U - value * 255U / zeroPos * 7 / 10);
                                         }
 
                                         for (int j = 0; j < bloatFactor; j++)
@@ -728,24 +728,24 @@ namespace JalveTia
                                         const Int64 zeroPosValue = 14 * 65535 / 16;
 
                                         byte red, green, blue;
-                                        if (___value___ <= zeroPosSat)
+                                        if (value <= zeroPosSat)
                                         {
-                                            hsvToRgb(330.0, 0.2d + ___value___ * 0.8d / (65535 / 16.0d), 1.0d, out red, out green, out blue);
+                                            hsvToRgb(330.0, 0.2d + value * 0.8d / (65535 / 16.0d), 1.0d, out red, out green, out blue);
                                         }
-                                        else if (___value___ <= zeroPosHue)
+                                        else if (value <= zeroPosHue)
                                         {
-                                            ___value___ -= zeroPosSat;
-                                            hsvToRgb(330.0d - ___value___ * 300.0d / (7 * 65535 / 16.0d), 1.0d, 1.0d, out red, out green, out blue);
+                                            value -= zeroPosSat;
+                                            hsvToRgb(330.0d - value * 300.0d / (7 * 65535 / 16.0d), 1.0d, 1.0d, out red, out green, out blue);
                                         }
-                                        else if (___value___ <= zeroPosValue)
+                                        else if (value <= zeroPosValue)
                                         {
-                                            ___value___ -= zeroPosHue;
-                                            hsvToRgb(30.0d - ___value___ * 135.0d / (6 * 65535 / 16.0d), 1.0d, 1.0d, out red, out green, out blue);
+                                            value -= zeroPosHue;
+                                            hsvToRgb(30.0d - value * 135.0d / (6 * 65535 / 16.0d), 1.0d, 1.0d, out red, out green, out blue);
                                         }
                                         else
                                         { //<= 65535
-                                            ___value___ -= zeroPosValue;
-                                            hsvToRgb(255.0d, 1.0d, 1.0d - ___value___ * 0.8d / (2 * 65535 / 16.0d), out red, out green, out blue);
+                                            value -= zeroPosValue;
+                                            hsvToRgb(255.0d, 1.0d, 1.0d - value * 0.8d / (2 * 65535 / 16.0d), out red, out green, out blue);
                                         }
 
                                         for (int j = 0; j < bloatFactor; j++)
