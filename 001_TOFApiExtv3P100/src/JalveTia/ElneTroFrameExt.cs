@@ -47,11 +47,9 @@ namespace JalveTia
                 c.data = new List<float>(this.data.Count);
                 c.postProcessingNotes = this.postProcessingNotes;
 
-                float d;
                 foreach (float f in this.data)
                 {
-                    d = (float)f;
-                    c.data.Add(d);
+                    c.data.Add(f);
                 }
 
                 return c;
@@ -778,7 +776,7 @@ namespace JalveTia
                 return bytes;
                 #endregion
             }
-            catch (OutOfMemoryException ex)
+            catch (OutOfMemoryException)
             {
             }
             return null;
@@ -914,10 +912,10 @@ namespace JalveTia
 
                 return newBmp;
             }
-            catch (ArgumentException ex)
+            catch (ArgumentException)
             {
             }
-            catch (OutOfMemoryException ex)
+            catch (OutOfMemoryException)
             {
             }
             return null;
@@ -958,7 +956,7 @@ namespace JalveTia
                 }
                 return frameExt;
             }
-            catch (OutOfMemoryException ex)
+            catch (OutOfMemoryException)
             {
             }
             return null;
@@ -987,11 +985,9 @@ namespace JalveTia
                     int validsample = 0;
                     if (channelExts[i].data.Count > 0)
                     {
-                        float f;
                         #region calc average
-                        foreach (float d in channelExts[i].data)
+                        foreach (float f in channelExts[i].data)
                         {
-                            f = (float)d;
                             if (valuesToIgnore == null || !valuesToIgnore.Contains(f))
                             {
                                 nonSaturatedValues.Add(f);
@@ -1005,8 +1001,7 @@ namespace JalveTia
                         {
                             avg /= validsample;
                             
-                            float r = nonSaturatedValues.Sum(d => (d - avg) * (d - avg));
-                            float stdDev = (float)Math.Sqrt(r / validsample);
+                            float stdDev = (float)Math.Sqrt(nonSaturatedValues.Sum(d => (d - avg) * (d - avg)) / validsample);
 
                             c.data.Add(avg);
                             c.data.Add(stdDev);
@@ -1020,7 +1015,7 @@ namespace JalveTia
                 }
                 return targetFrame;
             }
-            catch (OutOfMemoryException ex)
+            catch (OutOfMemoryException)
             {
             }
             return null;
@@ -1098,7 +1093,7 @@ namespace JalveTia
                 }
                 return targetFrame;
             }
-            catch (OutOfMemoryException ex)
+            catch (OutOfMemoryException)
             {
             }
             return null;
@@ -1160,15 +1155,15 @@ namespace JalveTia
         public static void drawLine(ref byte[] pic, int xRes, int yRes, int x0, int y0, int x1, int y1, Color c)
         {
             double deltaX, deltaY, m;
-            deltaX = (double)(x0 - x1);
-            deltaY = (double)(y0 - y1);
+            deltaX = x0 - x1;
+            deltaY = y0 - y1;
 
             if (y0 == y1)      // Horizontal line (zero to zero ^^)
                 m = 0;
             else if (x0 == x1) // Vertical line, Slope = infinity
-                m = (double)Double.PositiveInfinity;
+                m = Double.PositiveInfinity;
             else             // Normal Line
-                m = (double)deltaY / (double)deltaX;
+                m = deltaY / deltaX;
 
             if (Math.Abs(m) <= 1)
             {
