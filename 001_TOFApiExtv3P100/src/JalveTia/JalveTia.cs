@@ -1556,28 +1556,28 @@ namespace JalveTia
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new CommonRegister(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new CommonRegister(registerAddress + n, values[n]));
                 }
             }
             else if (p100RegisterDeviceTypes.Contains(deviceType_))
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new P100Register(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new P100Register(registerAddress + n, values[n]));
                 }
             }
             else if (epcRegisterDeviceTypes.Contains(deviceType_))
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new EpcRegister(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new EpcRegister(registerAddress + n, values[n]));
                 }
             }
             else if (voxelRegisterDeviceTypes.Contains(deviceType_))
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new VoxelRegister(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new VoxelRegister(registerAddress + n, values[n]));
                 }
             }
             else
