@@ -273,14 +273,14 @@ namespace JalveTia
             {
                 while (true)
                 {
-                    IntPtr p = IntPtr.Zero;
-                    Status status = ElneTro.getFrame(libName_, handle_, ref p, 1000);
+                    IntPtr framePtr = IntPtr.Zero;
+                    Status status = ElneTro.getFrame(libName_, handle_, ref framePtr, 1000);
 
                     if (status == Status.Ok)
                     {
-                        ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(p);
+                        ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(framePtr);
                         feedStatistics(frameExt.timeStamp, frameExt.frameCounter);
-                        ElneTro.freeFrame(libName_, ref p);
+                        ElneTro.freeFrame(libName_, ref framePtr);
                         
                         frameArrivedWrapped(frameExt);
                     }
@@ -298,7 +298,7 @@ namespace JalveTia
             {
                 while (true)
                 {
-                    IntPtr p;
+                    IntPtr framePtr;
 
                     if (framesToConvertQueue_.Count == 0)
                     {
@@ -312,11 +312,11 @@ namespace JalveTia
                             continue;
                         }
 
-                        p = framesToConvertQueue_.Dequeue();
+                        framePtr = framesToConvertQueue_.Dequeue();
                     }
 
-                    ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(p);
-                    ElneTro.freeFrame(libName_, ref p);
+                    ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(framePtr);
+                    ElneTro.freeFrame(libName_, ref framePtr);
 
                     frameArrivedWrapped(frameExt); // FROM ANOTHER THREAD - CAREFUL WITH GUI MANIPULATIONS
                 }
@@ -328,8 +328,8 @@ namespace JalveTia
                 {
                     while (framesToConvertQueue_.Count > 0)
                     {
-                        IntPtr p = framesToConvertQueue_.Dequeue();
-                        ElneTro.freeFrame(libName_, ref p);
+                        IntPtr framePtr = framesToConvertQueue_.Dequeue();
+                        ElneTro.freeFrame(libName_, ref framePtr);
                     }
                 }
             }
@@ -605,15 +605,15 @@ namespace JalveTia
             config.infoEventEx = infoEventExReceiver_;
             config.frameArrivedEx = frameArrivedExReceiver_;
 
-            IntPtr c = ElneTro.toElneTroConfig(libName_, config);
+            IntPtr configPtr = ElneTro.toElneTroConfig(libName_, config);
 
             // open the device given in config
 
-            Status status = ElneTro.open(libName_, c, ref handle_);
+            Status status = ElneTro.open(libName_, configPtr, ref handle_);
 
-            // free c
+            // free configPtr
 
-            ElneTro.freeElneTroConfig(libName_, c);
+            ElneTro.freeElneTroConfig(libName_, configPtr);
 
             // keep care of camra thread startup in open(..) object, not in constructor
             // reason is that in case the camera is not accessible for some reason, so
@@ -691,12 +691,12 @@ namespace JalveTia
                 }
             }
 
-            uint h = handle_;
+            uint handle = handle_;
             handle_ = 0; // just for thread save reading (while close(..) maybe blocks) handle_ is 0 if close process was started
 
             // close the handle
 
-            Status status = ElneTro.close(libName_, ref h);
+            Status status = ElneTro.close(libName_, ref handle);
 
             if (status != Status.Ok)
             {
@@ -1681,9 +1681,9 @@ namespace JalveTia
                 return Status.NotConnected;
             }
 
-            List<string> tmp = new List<string>();
-            tmp.Add(value);
-            return writeRegister(registerAddress, tmp);
+            List<string> values = new List<string>();
+            values.Add(value);
+            return writeRegister(registerAddress, values);
         }
 
         // write multiple register values to the device
@@ -1801,9 +1801,9 @@ namespace JalveTia
                 return Status.NotConnected;
             }
 
-            List<uint> tmp = new List<uint>();
-            tmp.Add(value);
-            return writeRegisters(registerAddress, tmp);
+            List<uint> values = new List<uint>();
+            values.Add(value);
+            return writeRegisters(registerAddress, values);
         }
 
         // write multiple register values to the device
