@@ -2004,51 +2004,51 @@ namespace JalveTia
             {
                 List<Statistics> statistics = new List<Statistics>();
 
-                ElneTroFrameExt frameExts = frameHistory.ElementAt(0);
+                ElneTroFrameExt firstFrame = frameHistory.ElementAt(0);
 
-                List<double> frameTempInit = new List<double>();
-                List<double> frameTempInit2 = new List<double>();
+                List<double> mainTemps = new List<double>();
+                List<double> ledTemps = new List<double>();
                 List<ushort> xRes = new List<ushort>();
                 List<ushort> yRes = new List<ushort>();
 
-                int n = frameExts.channelExts.Count;
+                int n = firstFrame.channelExts.Count;
                 for (int i = 0; i < n; i++)
                 {
-                    xRes.Add(frameExts.channelExts[i].xRes);
-                    yRes.Add(frameExts.channelExts[i].yRes);
+                    xRes.Add(firstFrame.channelExts[i].xRes);
+                    yRes.Add(firstFrame.channelExts[i].yRes);
                     statistics.Add(new Statistics(frameHistory.Count));
                 }
 
                 for (int k = 0; k < frameHistory.Count; k++)
                 {
-                    ElneTroFrameExt elneTroFrameExts = frameHistory.ElementAt(k);
+                    ElneTroFrameExt historyFrame = frameHistory.ElementAt(k);
 
-                    if (elneTroFrameExts.channelExts.Count != n)
+                    if (historyFrame.channelExts.Count != n)
                     {
                         return null;
                     }
 
-                    frameTempInit.Add(elneTroFrameExts.mainTemp);
-                    frameTempInit2.Add(elneTroFrameExts.ledTemp);
+                    mainTemps.Add(historyFrame.mainTemp);
+                    ledTemps.Add(historyFrame.ledTemp);
 
                     for (int i = 0; i < n; i++)
                     {
-                        ElneTroFrameExt.Channel ch = elneTroFrameExts.channelExts[i];
+                        ElneTroFrameExt.Channel ch = historyFrame.channelExts[i];
 
                         if (ch.xRes != xRes[i] || ch.yRes != yRes[i])
                         {
                             return null;
                         }
 
-                        statistics[i].AddElement(elneTroFrameExts.channelExts[i].data, xRes[i], yRes[i]);
+                        statistics[i].AddElement(historyFrame.channelExts[i].data, xRes[i], yRes[i]);
                     }
                 }
 
                 // build a frame holding the average and the standard deviation of each channel within the window
 
-                ElneTroFrameExt frameExt = new ElneTroFrameExt(frameExts);
-                frameExt.ledTemp = frameTempInit2.Average();
-                frameExt.mainTemp = frameTempInit.Average();
+                ElneTroFrameExt frameExt = new ElneTroFrameExt(firstFrame);
+                frameExt.ledTemp = ledTemps.Average();
+                frameExt.mainTemp = mainTemps.Average();
 
                 frameExt.channelExts = new List<ElneTroFrameExt.Channel>();
 
@@ -2062,22 +2062,22 @@ namespace JalveTia
                         List<float> stdDevStats = stat.GetStdDeviation(averageStats);
 
                         ElneTroFrameExt.Channel channel = new ElneTroFrameExt.Channel();
-                        channel.id = frameExts.channelExts[j].id;
+                        channel.id = firstFrame.channelExts[j].id;
                         channel.xRes = xRes[j];
                         channel.yRes = yRes[j];
-                        channel.unit = frameExts.channelExts[j].unit;
-                        channel.integrationTime = frameExts.channelExts[j].integrationTime;
-                        channel.modulationFrequency = frameExts.channelExts[j].modulationFrequency;
+                        channel.unit = firstFrame.channelExts[j].unit;
+                        channel.integrationTime = firstFrame.channelExts[j].integrationTime;
+                        channel.modulationFrequency = firstFrame.channelExts[j].modulationFrequency;
                         channel.data = averageStats;
                         frameExt.channelExts.Add(channel);
 
                         channel = new ElneTroFrameExt.Channel();
-                        channel.id = frameExts.channelExts[j].id;
+                        channel.id = firstFrame.channelExts[j].id;
                         channel.xRes = xRes[j];
                         channel.yRes = yRes[j];
-                        channel.unit = frameExts.channelExts[j].unit;
-                        channel.integrationTime = frameExts.channelExts[j].integrationTime;
-                        channel.modulationFrequency = frameExts.channelExts[j].modulationFrequency;
+                        channel.unit = firstFrame.channelExts[j].unit;
+                        channel.integrationTime = firstFrame.channelExts[j].integrationTime;
+                        channel.modulationFrequency = firstFrame.channelExts[j].modulationFrequency;
                         channel.data = stdDevStats;
                         frameExt.channelExts.Add(channel);
                     }
