@@ -499,23 +499,23 @@ namespace JalveTia
                 case DeviceType.Argos3dP320:
                 case DeviceType.Argos3dP510SKT:
                 case DeviceType.BtaEthLibDevice:
-                    return "BtaEth.dll";
+                    return ElneTro.BTA_ETH_LIB_NAME;
 
                 case DeviceType.TimUp19kS3Spartan6:
                 case DeviceType.Argos3dP100:
                 case DeviceType.BtaP100LibDevice:
-                    return "BtaP100.dll";
+                    return ElneTro.BTA_P100_LIB_NAME;
 
                 case DeviceType.TimUpOPT8140:
                 case DeviceType.BtaUvcLibDevice:
-                    return "BtaUvc.dll";
+                    return ElneTro.BTA_UVC_LIB_NAME;
 
                 case DeviceType.EPC610TofModule:
                 case DeviceType.BtaUartLibDevice:
-                    return "BtaUart.dll";
+                    return ElneTro.BTA_UART_LIB_NAME;
 
                 case DeviceType.BtaStreamLib:
-                    return "BtaStream.dll";
+                    return ElneTro.BTA_STREAM_LIB_NAME;
 
                 default:
                     return "";
