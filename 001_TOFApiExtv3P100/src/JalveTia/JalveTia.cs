@@ -12,7 +12,7 @@ using System.Globalization;
 namespace JalveTia
 {
     //
-    //   C# wrapper class for 3D Camera API (libElneTro.so) to provide the following extended functionality:
+    //   C# wrapper class for 3D Camera API (BtaEth.dll, BtaP100.dll, BtaUart.dll, BtaUvc.dll, BtaStream.dll) to provide the following extended functionality:
     //
     //       - Maintaining frame history and providing flicker free average frame for "frame update renderers"
     //       - Register parsing into named and rich typed values for high level C# GUI consumption
@@ -20,7 +20,7 @@ namespace JalveTia
     //         unit to string mapping, proposed color mapping and other stuff
     //
     // Attention: This class processes the frames from the camera streamed via calls to ElneTro.cs 
-    //            which calls ElneTro.h which calls libElneTro.so.
+    //            which calls ElneTro.h which calls the Bta libraries.
     //
     public class JalveTia
     {
