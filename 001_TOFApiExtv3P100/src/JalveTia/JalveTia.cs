@@ -12,7 +12,7 @@ using System.Globalization;
 namespace JalveTia
 {
     //
-    //   C# wrapper class for 3D Camera API (libElneTro.so) to provide the following extended functionality:
+    //   C# wrapper class for 3D Camera API (BtaEth.dll, BtaP100.dll, BtaUart.dll, BtaUvc.dll, BtaStream.dll) to provide the following extended functionality:
     //
     //       - Maintaining frame history and providing flicker free average frame for "frame update renderers"
     //       - Register parsing into named and rich typed values for high level C# GUI consumption
@@ -20,7 +20,7 @@ namespace JalveTia
     //         unit to string mapping, proposed color mapping and other stuff
     //
     // Attention: This class processes the frames from the camera streamed via calls to ElneTro.cs 
-    //            which calls ElneTro.h which calls libElneTro.so.
+    //            which calls ElneTro.h which calls the Bta libraries.
     //
     public class JalveTia
     {
@@ -273,14 +273,14 @@ namespace JalveTia
             {
                 while (true)
                 {
-                    IntPtr p = IntPtr.Zero;
-                    Status status = ElneTro.getFrame(libName_, handle_, ref p, 1000);
+                    IntPtr framePtr = IntPtr.Zero;
+                    Status status = ElneTro.getFrame(libName_, handle_, ref framePtr, 1000);
 
                     if (status == Status.Ok)
                     {
-                        ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(p);
+                        ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(framePtr);
                         feedStatistics(frameExt.timeStamp, frameExt.frameCounter);
-                        ElneTro.freeFrame(libName_, ref p);
+                        ElneTro.freeFrame(libName_, ref framePtr);
                         
                         frameArrivedWrapped(frameExt);
                     }
@@ -298,7 +298,7 @@ namespace JalveTia
             {
                 while (true)
                 {
-                    IntPtr p;
+                    IntPtr framePtr;
 
                     if (framesToConvertQueue_.Count == 0)
                     {
@@ -312,11 +312,11 @@ namespace JalveTia
                             continue;
                         }
 
-                        p = framesToConvertQueue_.Dequeue();
+                        framePtr = framesToConvertQueue_.Dequeue();
                     }
 
-                    ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(p);
-                    ElneTro.freeFrame(libName_, ref p);
+                    ElneTroFrameExt frameExt = ElneTro.toElneTroFrameExt(framePtr);
+                    ElneTro.freeFrame(libName_, ref framePtr);
 
                     frameArrivedWrapped(frameExt); // FROM ANOTHER THREAD - CAREFUL WITH GUI MANIPULATIONS
                 }
@@ -328,8 +328,8 @@ namespace JalveTia
                 {
                     while (framesToConvertQueue_.Count > 0)
                     {
-                        IntPtr p = framesToConvertQueue_.Dequeue();
-                        ElneTro.freeFrame(libName_, ref p);
+                        IntPtr framePtr = framesToConvertQueue_.Dequeue();
+                        ElneTro.freeFrame(libName_, ref framePtr);
                     }
                 }
             }
@@ -499,23 +499,23 @@ namespace JalveTia
                 case DeviceType.Argos3dP320:
                 case DeviceType.Argos3dP510SKT:
                 case DeviceType.BtaEthLibDevice:
-                    return "BtaEth.dll";
+                    return ElneTro.BTA_ETH_LIB_NAME;
 
                 case DeviceType.TimUp19kS3Spartan6:
                 case DeviceType.Argos3dP100:
                 case DeviceType.BtaP100LibDevice:
-                    return "BtaP100.dll";
+                    return ElneTro.BTA_P100_LIB_NAME;
 
                 case DeviceType.TimUpOPT8140:
                 case DeviceType.BtaUvcLibDevice:
-                    return "BtaUvc.dll";
+                    return ElneTro.BTA_UVC_LIB_NAME;
 
                 case DeviceType.EPC610TofModule:
                 case DeviceType.BtaUartLibDevice:
-                    return "BtaUart.dll";
+                    return ElneTro.BTA_UART_LIB_NAME;
 
                 case DeviceType.BtaStreamLib:
-                    return "BtaStream.dll";
+                    return ElneTro.BTA_STREAM_LIB_NAME;
 
                 default:
                     return "";
@@ -605,15 +605,15 @@ namespace JalveTia
             config.infoEventEx = infoEventExReceiver_;
             config.frameArrivedEx = frameArrivedExReceiver_;
 
-            IntPtr c = ElneTro.toElneTroConfig(libName_, config);
+            IntPtr configPtr = ElneTro.toElneTroConfig(libName_, config);
 
             // open the device given in config
 
-            Status status = ElneTro.open(libName_, c, ref handle_);
+            Status status = ElneTro.open(libName_, configPtr, ref handle_);
 
-            // free c
+            // free configPtr
 
-            ElneTro.freeElneTroConfig(libName_, c);
+            ElneTro.freeElneTroConfig(libName_, configPtr);
 
             // keep care of camra thread startup in open(..) object, not in constructor
             // reason is that in case the camera is not accessible for some reason, so
@@ -691,12 +691,12 @@ namespace JalveTia
                 }
             }
 
-            uint h = handle_;
+            uint handle = handle_;
             handle_ = 0; // just for thread save reading (while close(..) maybe blocks) handle_ is 0 if close process was started
 
             // close the handle
 
-            Status status = ElneTro.close(libName_, ref h);
+            Status status = ElneTro.close(libName_, ref handle);
 
             if (status != Status.Ok)
             {
@@ -1556,28 +1556,28 @@ namespace JalveTia
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new CommonRegister(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new CommonRegister(registerAddress + n, values[n]));
                 }
             }
             else if (p100RegisterDeviceTypes.Contains(deviceType_))
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new P100Register(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new P100Register(registerAddress + n, values[n]));
                 }
             }
             else if (epcRegisterDeviceTypes.Contains(deviceType_))
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new EpcRegister(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new EpcRegister(registerAddress + n, values[n]));
                 }
             }
             else if (voxelRegisterDeviceTypes.Contains(deviceType_))
             {
                 for (; n < numValues; n++)
                 {
-                    registers.Add(new VoxelRegister(registerAddress + n, (ulong)values[n]));
+                    registers.Add(new VoxelRegister(registerAddress + n, values[n]));
                 }
             }
             else
@@ -1681,9 +1681,9 @@ namespace JalveTia
                 return Status.NotConnected;
             }
 
-            List<string> tmp = new List<string>();
-            tmp.Add(value);
-            return writeRegister(registerAddress, tmp);
+            List<string> values = new List<string>();
+            values.Add(value);
+            return writeRegister(registerAddress, values);
         }
 
         // write multiple register values to the device
@@ -1801,9 +1801,9 @@ namespace JalveTia
                 return Status.NotConnected;
             }
 
-            List<uint> tmp = new List<uint>();
-            tmp.Add(value);
-            return writeRegisters(registerAddress, tmp);
+            List<uint> values = new List<uint>();
+            values.Add(value);
+            return writeRegisters(registerAddress, values);
         }
 
         // write multiple register values to the device
@@ -2004,51 +2004,51 @@ namespace JalveTia
             {
                 List<Statistics> statistics = new List<Statistics>();
 
-                ElneTroFrameExt frameExts = frameHistory.ElementAt(0);
+                ElneTroFrameExt firstFrame = frameHistory.ElementAt(0);
 
-                List<double> frameTempInit = new List<double>();
-                List<double> frameTempInit2 = new List<double>();
+                List<double> mainTemps = new List<double>();
+                List<double> ledTemps = new List<double>();
                 List<ushort> xRes = new List<ushort>();
                 List<ushort> yRes = new List<ushort>();
 
-                int n = frameExts.channelExts.Count;
+                int n = firstFrame.channelExts.Count;
                 for (int i = 0; i < n; i++)
                 {
-                    xRes.Add(frameExts.channelExts[i].xRes);
-                    yRes.Add(frameExts.channelExts[i].yRes);
+                    xRes.Add(firstFrame.channelExts[i].xRes);
+                    yRes.Add(firstFrame.channelExts[i].yRes);
                     statistics.Add(new Statistics(frameHistory.Count));
                 }
 
                 for (int k = 0; k < frameHistory.Count; k++)
                 {
-                    ElneTroFrameExt elneTroFrameExts = frameHistory.ElementAt(k);
+                    ElneTroFrameExt historyFrame = frameHistory.ElementAt(k);
 
-                    if (elneTroFrameExts.channelExts.Count != n)
+                    if (historyFrame.channelExts.Count != n)
                     {
                         return null;
                     }
 
-                    frameTempInit.Add(elneTroFrameExts.mainTemp);
-                    frameTempInit2.Add(elneTroFrameExts.ledTemp);
+                    mainTemps.Add(historyFrame.mainTemp);
+                    ledTemps.Add(historyFrame.ledTemp);
 
                     for (int i = 0; i < n; i++)
                     {
-                        ElneTroFrameExt.Channel ch = elneTroFrameExts.channelExts[i];
+                        ElneTroFrameExt.Channel ch = historyFrame.channelExts[i];
 
                         if (ch.xRes != xRes[i] || ch.yRes != yRes[i])
                         {
                             return null;
                         }
 
-                        statistics[i].AddElement(elneTroFrameExts.channelExts[i].data, xRes[i], yRes[i]);
+                        statistics[i].AddElement(historyFrame.channelExts[i].data, xRes[i], yRes[i]);
                     }
                 }
 
                 // build a frame holding the average and the standard deviation of each channel within the window
 
-                ElneTroFrameExt frameExt = new ElneTroFrameExt(frameExts);
-                frameExt.ledTemp = frameTempInit2.Average();
-                frameExt.mainTemp = frameTempInit.Average();
+                ElneTroFrameExt frameExt = new ElneTroFrameExt(firstFrame);
+                frameExt.ledTemp = ledTemps.Average();
+                frameExt.mainTemp = mainTemps.Average();
 
                 frameExt.channelExts = new List<ElneTroFrameExt.Channel>();
 
@@ -2062,22 +2062,22 @@ namespace JalveTia
                         List<float> stdDevStats = stat.GetStdDeviation(averageStats);
 
                         ElneTroFrameExt.Channel channel = new ElneTroFrameExt.Channel();
-                        channel.id = frameExts.channelExts[j].id;
+                        channel.id = firstFrame.channelExts[j].id;
                         channel.xRes = xRes[j];
                         channel.yRes = yRes[j];
-                        channel.unit = frameExts.channelExts[j].unit;
-                        channel.integrationTime = frameExts.channelExts[j].integrationTime;
-                        channel.modulationFrequency = frameExts.channelExts[j].modulationFrequency;
+                        channel.unit = firstFrame.channelExts[j].unit;
+                        channel.integrationTime = firstFrame.channelExts[j].integrationTime;
+                        channel.modulationFrequency = firstFrame.channelExts[j].modulationFrequency;
                         channel.data = averageStats;
                         frameExt.channelExts.Add(channel);
 
                         channel = new ElneTroFrameExt.Channel();
-                        channel.id = frameExts.channelExts[j].id;
+                        channel.id = firstFrame.channelExts[j].id;
                         channel.xRes = xRes[j];
                         channel.yRes = yRes[j];
-                        channel.unit = frameExts.channelExts[j].unit;
-                        channel.integrationTime = frameExts.channelExts[j].integrationTime;
-                        channel.modulationFrequency = frameExts.channelExts[j].modulationFrequency;
+                        channel.unit = firstFrame.channelExts[j].unit;
+                        channel.integrationTime = firstFrame.channelExts[j].integrationTime;
+                        channel.modulationFrequency = firstFrame.channelExts[j].modulationFrequency;
                         channel.data = stdDevStats;
                         frameExt.channelExts.Add(channel);
                     }
