@@ -31,14 +31,14 @@ namespace ElneTro
         {
             add
             {
-                FrameArrivedHandler wHandler;
-                FrameArrivedHandler uHandler;
+                FrameArrivedHandler currentHandler;
+                FrameArrivedHandler combinedHandler;
                 do
                 {
-                    wHandler = frameArrived;
-                    uHandler = (FrameArrivedHandler)Delegate.Combine(wHandler, value);
+                    currentHandler = frameArrived;
+                    combinedHandler = (FrameArrivedHandler)Delegate.Combine(currentHandler, value);
                 }
-                while (wHandler != Interlocked.CompareExchange(ref frameArrived, uHandler, wHandler));
+                while (currentHandler != Interlocked.CompareExchange(ref frameArrived, combinedHandler, currentHandler));
             }
             remove
             {
@@ -95,14 +95,14 @@ namespace ElneTro
         {
             add
             {
-                InfoEventHandler wHandler;
-                InfoEventHandler uHandler;
+                InfoEventHandler currentHandler;
+                InfoEventHandler combinedHandler;
                 do
                 {
-                    wHandler = infoEvent;
-                    uHandler = (InfoEventHandler)Delegate.Combine(wHandler, value);
+                    currentHandler = infoEvent;
+                    combinedHandler = (InfoEventHandler)Delegate.Combine(currentHandler, value);
                 }
-                while (wHandler != Interlocked.CompareExchange(ref infoEvent, uHandler, wHandler));
+                while (currentHandler != Interlocked.CompareExchange(ref infoEvent, combinedHandler, currentHandler));
             }
             remove
             {
