@@ -470,9 +470,7 @@ namespace ElneTro
         /// </summary>
         private void udpDataDisconnectOnly()
         {
-            ConnectionMode tMode = connectionMode_;
-
-            if (tMode != ConnectionMode.UDP)
+            if (connectionMode_ != ConnectionMode.UDP)
                 return;
 
             try
@@ -856,8 +854,6 @@ namespace ElneTro
                     try
                     {
                         byte[] data;
-                        CRCTool crcTool = new CRCTool();
-                        crcTool.Init(CRCTool.CRCCode.CRC16);
 
                         // Read preamble from  tcp endpoint
                         data = new byte[64];
@@ -1037,7 +1033,7 @@ namespace ElneTro
             frame.bytesPerPixel = data[index++];
             ushort imgModeBits = (ushort)(((data[index]) << 8) | (data[index + 1] & 0xFF));
 
-            if (!Enum.IsDefined(typeof(ImgMode), (int)(imgModeBits >> 3)))
+            if (!Enum.IsDefined(typeof(ImgMode), imgModeBits >> 3))
             {
                 return -3;
             }
