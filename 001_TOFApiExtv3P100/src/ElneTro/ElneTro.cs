@@ -1108,7 +1108,7 @@ namespace ElneTro
                 }
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MAX_NOF_CHANNELS; i++)
                 frame.channelNames[i] = SentisFrame.channelDefNames[(int)frame.imgMode, i];
 
 
