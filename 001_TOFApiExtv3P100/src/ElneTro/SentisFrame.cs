@@ -141,7 +141,7 @@ namespace ElneTro
             List<byte> rawList = new List<byte>();
 
             int index = 0;
-            int oneLineIndex_ = 3 * xRes * bloatFactor;
+            int oneLineLength_ = 3 * xRes * bloatFactor;
             
             if (bmpMode == ColorMode.Default)
             {
@@ -176,7 +176,7 @@ namespace ElneTro
                     // for bloating add lines once more, peek at sample
                     if (bloatFactor > 1)
                     {
-                        List<byte> oneLineRange = rawList.GetRange(rawList.Count - oneLineIndex_, oneLineIndex_);
+                        List<byte> oneLineRange = rawList.GetRange(rawList.Count - oneLineLength_, oneLineLength_);
 
                         for (int i = 0; i < (bloatFactor - 1); ++i)
                         {
@@ -221,41 +221,41 @@ namespace ElneTro
                                 if (scaled_ > 0xffff)
                                     scaled_ = 0xffff;
 
-                                int colorIndex_ = 0x3fff;
+                                int colorBandWidth_ = 0x3fff;
 
-                                if (scaled_ <= colorIndex_)
+                                if (scaled_ <= colorBandWidth_)
                                 {
                                     {
                                         blue = 0xff;
-                                        green = (byte)((scaled_ * 0xff) / colorIndex_);
+                                        green = (byte)((scaled_ * 0xff) / colorBandWidth_);
                                         red = 0x00;
                                     }
                                 }
                                 else
                                 {
-                                    scaled_ -= colorIndex_;
-                                    if (scaled_ <= colorIndex_)
+                                    scaled_ -= colorBandWidth_;
+                                    if (scaled_ <= colorBandWidth_)
                                     {
-                                        blue = (byte)(0xff - (scaled_ * 0xff) / colorIndex_);
+                                        blue = (byte)(0xff - (scaled_ * 0xff) / colorBandWidth_);
                                         green = 0xff;
                                         red = 0x00;
                                     }
                                     else
                                     {
-                                        scaled_ -= colorIndex_;
-                                        if (scaled_ <= colorIndex_)
+                                        scaled_ -= colorBandWidth_;
+                                        if (scaled_ <= colorBandWidth_)
                                         {
                                             blue = 0x00;
                                             green = 0xff;
-                                            red = (byte)((scaled_ * 0xff) / colorIndex_);
+                                            red = (byte)((scaled_ * 0xff) / colorBandWidth_);
                                         }
                                         else
                                         {
-                                            scaled_ -= colorIndex_;
-                                            if (scaled_ <= colorIndex_)
+                                            scaled_ -= colorBandWidth_;
+                                            if (scaled_ <= colorBandWidth_)
                                             {
                                                 blue = 0x00;
-                                                green = (byte)(0xff - (scaled_ * 0xff) / colorIndex_);
+                                                green = (byte)(0xff - (scaled_ * 0xff) / colorBandWidth_);
                                                 red = 0xff;
                                             }
                                             else
@@ -282,7 +282,7 @@ namespace ElneTro
                     // for bloating add lines once more, peek at sample
                     if (bloatFactor > 1)
                     {
-                        List<byte> oneLineRange = rawList.GetRange(rawList.Count - oneLineIndex_, oneLineIndex_);
+                        List<byte> oneLineRange = rawList.GetRange(rawList.Count - oneLineLength_, oneLineLength_);
 
                         for (int i = 0; i < (bloatFactor - 1); ++i)
                         {
