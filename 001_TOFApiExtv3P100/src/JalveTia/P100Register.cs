@@ -543,10 +543,10 @@ namespace JalveTia
         public static int registerNameToRegisterAddress(RegisterName name)
         {
             // try to parse into register address enumeration first
-            RegisterAddress isPxxAddress;
-            if (Enum.TryParse(name.ToString(), true, out isPxxAddress))
+            RegisterAddress pxxAddress;
+            if (Enum.TryParse(name.ToString(), true, out pxxAddress))
             {
-                return (int)isPxxAddress;
+                return (int)pxxAddress;
             }
 
             switch (name)
