@@ -108,11 +108,11 @@ namespace JalveTia
                 }
             }
 
-            foreach (RegisterAddress ra2 in Enum.GetValues(typeof(RegisterAddress)))
+            foreach (RegisterAddress address in Enum.GetValues(typeof(RegisterAddress)))
             {
-                if (!registerAddressToName.ContainsKey(ra2))
+                if (!registerAddressToName.ContainsKey(address))
                 {
-                    throw new Exception("missing in LorvedorTofRegister: " + ra2);
+                    throw new Exception("missing in LorvedorTofRegister: " + address);
                 }
             }
         }
@@ -513,11 +513,11 @@ namespace JalveTia
         /// <summary>
         /// Is the given device register supported by the EPC register?
         /// </summary>
-        /// <param name="registerAddress"></param>
+        /// <param name="registerName"></param>
         /// <returns></returns>
-        public static bool isSupported(LorvedorTofRegister.RegisterName registerAddress)
+        public static bool isSupported(LorvedorTofRegister.RegisterName registerName)
         {
-            return registerNameToRegisterAddress(registerAddress) >= 0;
+            return registerNameToRegisterAddress(registerName) >= 0;
         }
 
         /// <summary>

@@ -526,9 +526,9 @@ namespace JalveTia
         /// <summary>
         /// Check if a register is supported.
         /// </summary>
-        public static bool isSupported(RegisterName registerAddress)
+        public static bool isSupported(RegisterName registerName)
         {
-            return registerNameToRegisterAddress(registerAddress) >= 0;
+            return registerNameToRegisterAddress(registerName) >= 0;
         }
 
         /// <summary>
