@@ -606,7 +606,7 @@ namespace JalveTia
         public static int registerNameToRegisterAddress(RegisterName name)
         {
             RegisterAddress registerAddress;
-            if (Enum.TryParse<RegisterAddress>(((RegisterName)name).ToString(), true, out registerAddress)) {
+            if (Enum.TryParse<RegisterAddress>(name.ToString(), true, out registerAddress)) {
                 return (int)registerAddress;
             }
 
