@@ -130,7 +130,7 @@ namespace JalveTia
         /// Constructor for register with a provided value
         /// </summary>
         /// <param name="registerAddress">register address</param>
-        /// <param name="value">register raw value</param>
+        /// <param name="rawValue">register raw value</param>
         public EpcRegister(int registerAddress, ulong rawValue)
         {
             init((RegisterAddress)registerAddress);
@@ -140,8 +140,8 @@ namespace JalveTia
         /// <summary>
         /// Constructor for register with a provided value
         /// </summary>
-        /// <param name="registerAddress">register name</param>
-        /// <param name="value">register raw value</param>
+        /// <param name="registerName">register name</param>
+        /// <param name="rawValue">register raw value</param>
         public EpcRegister(LorvedorTofRegister.RegisterName registerName, ulong rawValue)
         {
             RegisterAddress ra = (RegisterAddress)registerNameToRegisterAddress(registerName);
@@ -176,7 +176,7 @@ namespace JalveTia
         /// <summary>
         /// Constructor for register with a provided textual value
         /// </summary>
-        /// <param name="registerAddress">the register name</param>
+        /// <param name="registerName">the register name</param>
         /// <param name="value">the value as string</param>
         public EpcRegister(LorvedorTofRegister.RegisterName registerName, String value)
         {
@@ -569,7 +569,7 @@ namespace JalveTia
         /// <summary>
         /// Translates the register address to a human readable identifier
         /// </summary>
-        /// <param name="address"></param>
+        /// <param name="registerAddress"></param>
         /// <returns>identifier as string</returns>
         public static string registerAddressToString(int registerAddress)
         {
