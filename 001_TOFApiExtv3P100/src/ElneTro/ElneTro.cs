@@ -31,14 +31,14 @@ namespace ElneTro
         {
             add
             {
-                FrameArrivedHandler wHandler;
-                FrameArrivedHandler uHandler;
+                FrameArrivedHandler currentHandler;
+                FrameArrivedHandler combinedHandler;
                 do
                 {
-                    wHandler = frameArrived;
-                    uHandler = (FrameArrivedHandler)Delegate.Combine(wHandler, value);
+                    currentHandler = frameArrived;
+                    combinedHandler = (FrameArrivedHandler)Delegate.Combine(currentHandler, value);
                 }
-                while (wHandler != Interlocked.CompareExchange(ref frameArrived, uHandler, wHandler));
+                while (currentHandler != Interlocked.CompareExchange(ref frameArrived, combinedHandler, currentHandler));
             }
             remove
             {
@@ -95,14 +95,14 @@ namespace ElneTro
         {
             add
             {
-                InfoEventHandler wHandler;
-                InfoEventHandler uHandler;
+                InfoEventHandler currentHandler;
+                InfoEventHandler combinedHandler;
                 do
                 {
-                    wHandler = infoEvent;
-                    uHandler = (InfoEventHandler)Delegate.Combine(wHandler, value);
+                    currentHandler = infoEvent;
+                    combinedHandler = (InfoEventHandler)Delegate.Combine(currentHandler, value);
                 }
-                while (wHandler != Interlocked.CompareExchange(ref infoEvent, uHandler, wHandler));
+                while (currentHandler != Interlocked.CompareExchange(ref infoEvent, combinedHandler, currentHandler));
             }
             remove
             {
@@ -470,9 +470,7 @@ namespace ElneTro
         /// </summary>
         private void udpDataDisconnectOnly()
         {
-            ConnectionMode tMode = connectionMode_;
-
-            if (tMode != ConnectionMode.UDP)
+            if (connectionMode_ != ConnectionMode.UDP)
                 return;
 
             try
@@ -856,8 +854,6 @@ namespace ElneTro
                     try
                     {
                         byte[] data;
-                        CRCTool crcTool = new CRCTool();
-                        crcTool.Init(CRCTool.CRCCode.CRC16);
 
                         // Read preamble from  tcp endpoint
                         data = new byte[64];
@@ -1037,7 +1033,7 @@ namespace ElneTro
             frame.bytesPerPixel = data[index++];
             ushort imgModeBits = (ushort)(((data[index]) << 8) | (data[index + 1] & 0xFF));
 
-            if (!Enum.IsDefined(typeof(ImgMode), (int)(imgModeBits >> 3)))
+            if (!Enum.IsDefined(typeof(ImgMode), imgModeBits >> 3))
             {
                 return -3;
             }
@@ -1112,7 +1108,7 @@ namespace ElneTro
                 }
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MAX_NOF_CHANNELS; i++)
                 frame.channelNames[i] = SentisFrame.channelDefNames[(int)frame.imgMode, i];
 
 

@@ -526,9 +526,9 @@ namespace JalveTia
         /// <summary>
         /// Check if a register is supported.
         /// </summary>
-        public static bool isSupported(RegisterName registerAddress)
+        public static bool isSupported(RegisterName registerName)
         {
-            return registerNameToRegisterAddress(registerAddress) >= 0;
+            return registerNameToRegisterAddress(registerName) >= 0;
         }
 
         /// <summary>
@@ -606,7 +606,7 @@ namespace JalveTia
         public static int registerNameToRegisterAddress(RegisterName name)
         {
             RegisterAddress registerAddress;
-            if (Enum.TryParse<RegisterAddress>(((RegisterName)name).ToString(), true, out registerAddress)) {
+            if (Enum.TryParse<RegisterAddress>(name.ToString(), true, out registerAddress)) {
                 return (int)registerAddress;
             }
 
