@@ -142,10 +142,10 @@ namespace Blt_Tof_Suite
 
             try
             {
-                Width = (double)Properties.Settings.Default.mainSize.Width;
-                Height = (double)Properties.Settings.Default.mainSize.Height;
-                Left = (double)Properties.Settings.Default.mainPos.X;
-                Top = (double)Properties.Settings.Default.mainPos.Y;
+                Width = Properties.Settings.Default.mainSize.Width;
+                Height = Properties.Settings.Default.mainSize.Height;
+                Left = Properties.Settings.Default.mainPos.X;
+                Top = Properties.Settings.Default.mainPos.Y;
 
                 itemMirror.IsChecked = Properties.Settings.Default.mirrorData;
                 itemMirror_Click(null, null);
@@ -1334,7 +1334,7 @@ namespace Blt_Tof_Suite
                 this.deviceTypeToOpen_ = (DeviceType)Enum.Parse(typeof(DeviceType), (string)comboDeviceTypeToOpen.SelectedItem);
                 if ((int)this.deviceTypeToOpen_ != -1)
                 { // device type present
-                    comboDeviceTypeToOpen.SelectedItem = ((DeviceType)this.deviceTypeToOpen_).ToString();
+                    comboDeviceTypeToOpen.SelectedItem = this.deviceTypeToOpen_.ToString();
                 }
             }
 
@@ -2146,12 +2146,12 @@ namespace Blt_Tof_Suite
 
         private void itemMirror_Click(object sender, RoutedEventArgs e)
         {
-            jalveTia_.mirrorData = (bool)itemMirror.IsChecked;
+            jalveTia_.mirrorData = itemMirror.IsChecked;
         }
 
         private void itemRotate180_Click(object sender, RoutedEventArgs e)
         {
-            jalveTia_.rotate180Data = (bool)itemRotate180.IsChecked;
+            jalveTia_.rotate180Data = itemRotate180.IsChecked;
         }
 
         private void itemShowDownloader_Click(object sender, RoutedEventArgs e)
