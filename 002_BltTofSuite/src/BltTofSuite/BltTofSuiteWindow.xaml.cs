@@ -1026,10 +1026,9 @@ namespace Blt_Tof_Suite
                             // becomes unreachable
                         }
 
-                        bool pingable2 = pingable;
                         Dispatcher.Invoke(new Action(() =>
                         {
-                            if (pingable2 == true)
+                            if (pingable == true)
                             {
                                 tbUdpControlOutIpAddr.ToolTip = new System.Windows.Controls.ToolTip { Content = "Ping OK" };
                                 tbUdpControlOutIpAddr.Foreground = System.Windows.Media.Brushes.Green;
@@ -1927,8 +1926,7 @@ namespace Blt_Tof_Suite
             if (count > 0)
             {
                 windowConfig.windowState = 5;
-                System.Drawing.Point pos2 = foundForm.Location;
-                windowConfig.windowPosX = pos2.X + 25;
+                windowConfig.windowPosX = foundForm.Location.X + 25;
                 windowConfig.windowPosY = foundForm.Location.Y + 25;
             }
 
