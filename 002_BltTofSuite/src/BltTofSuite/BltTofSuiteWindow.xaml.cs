@@ -70,8 +70,8 @@ namespace Blt_Tof_Suite
         Thread pingerThread_;
         Thread debugThread_;
         Ping pinger_ = new Ping();
-        IPAddress addrToPing0_;
-        IPAddress addrToPing2_;
+        IPAddress udpControlOutAddrToPing_;
+        IPAddress tcpDeviceAddrToPing_;
 
         bool connect_;
 
@@ -1001,8 +1001,8 @@ namespace Blt_Tof_Suite
 
         private void pingerRunFunction()
         {
-            PingReply reply0 = null;
-            PingReply reply2 = null;
+            PingReply udpControlOutReply = null;
+            PingReply tcpDeviceReply = null;
             try
             {
                 while (true)
@@ -1010,12 +1010,12 @@ namespace Blt_Tof_Suite
                     System.Threading.Thread.Sleep(1000);
                     bool pingable = false;
 
-                    if (System.Net.IPAddress.None.Equals(addrToPing0_) == false)
+                    if (System.Net.IPAddress.None.Equals(udpControlOutAddrToPing_) == false)
                     {
                         try
                         {
-                            reply0 = pinger_.Send(addrToPing0_, 1000);
-                            if (reply0 != null && reply0.Status == IPStatus.Success)
+                            udpControlOutReply = pinger_.Send(udpControlOutAddrToPing_, 1000);
+                            if (udpControlOutReply != null && udpControlOutReply.Status == IPStatus.Success)
                             {
                                 pingable = true;
                             }
@@ -1051,12 +1051,12 @@ namespace Blt_Tof_Suite
                     }
 
                     pingable = false;
-                    if (System.Net.IPAddress.None.Equals(addrToPing2_) == false)
+                    if (System.Net.IPAddress.None.Equals(tcpDeviceAddrToPing_) == false)
                     {
                         try
                         {
-                            reply2 = pinger_.Send(addrToPing2_, 1000);
-                            if (reply2 != null && reply2.Status == IPStatus.Success)
+                            tcpDeviceReply = pinger_.Send(tcpDeviceAddrToPing_, 1000);
+                            if (tcpDeviceReply != null && tcpDeviceReply.Status == IPStatus.Success)
                             {
                                 pingable = true;
                             }
@@ -1383,19 +1383,19 @@ namespace Blt_Tof_Suite
             if (tbUdpControlOutIpAddr.Text.Trim() == "")
             {
                 config_.udpControlOutIpAddr = null;
-                addrToPing0_ = IPAddress.None;
+                udpControlOutAddrToPing_ = IPAddress.None;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.White;
                 return;
             }
             try
             {
                 this.config_.udpControlOutIpAddr = IPAddress.Parse(tbUdpControlOutIpAddr.Text);
-                addrToPing0_ = config_.udpControlOutIpAddr;
+                udpControlOutAddrToPing_ = config_.udpControlOutIpAddr;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.White;
             }
             catch
             {
-                addrToPing0_ = IPAddress.None;
+                udpControlOutAddrToPing_ = IPAddress.None;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.Orange;
             }
         }
@@ -1481,19 +1481,19 @@ namespace Blt_Tof_Suite
             if (tbTcpDeviceIpAddr.Text.Trim() == "")
             {
                 config_.tcpDeviceIpAddr = null;
-                addrToPing2_ = IPAddress.None;
+                tcpDeviceAddrToPing_ = IPAddress.None;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.White;
                 return;
             }
             try
             {
                 this.config_.tcpDeviceIpAddr = IPAddress.Parse(tbTcpDeviceIpAddr.Text);
-                addrToPing2_ = config_.tcpDeviceIpAddr;
+                tcpDeviceAddrToPing_ = config_.tcpDeviceIpAddr;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.White;
             }
             catch
             {
-                addrToPing2_ = IPAddress.None;
+                tcpDeviceAddrToPing_ = IPAddress.None;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.Orange;
             }
         }
