@@ -1181,7 +1181,7 @@ namespace Blt_Tof_Suite
                         else
                         {
                             // connectloop
-                            bool pingableOpenGl = true;
+                            bool waitForReconnect = true;
                             do
                             {
                                 Dispatcher.Invoke(new Action(() =>
@@ -1203,7 +1203,7 @@ namespace Blt_Tof_Suite
                                     {
                                         if (JalveTia.JalveTia.supportedDeviceTypesP100.Contains(deviceInfo.deviceType))
                                         {
-                                            pingableOpenGl = false;
+                                            waitForReconnect = false;
                                         }
                                         Dispatcher.Invoke(new Action(() =>
                                         {
@@ -1227,7 +1227,7 @@ namespace Blt_Tof_Suite
                                 }
                                 if (connect_)
                                 {
-                                    if (pingableOpenGl == false)
+                                    if (waitForReconnect == false)
                                     {
                                         Dispatcher.Invoke(new Action(() =>
                                         {
