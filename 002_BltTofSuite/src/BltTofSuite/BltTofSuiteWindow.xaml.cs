@@ -1849,9 +1849,9 @@ namespace Blt_Tof_Suite
                 {
                     msg += System.Environment.NewLine;
                     msg += "Supported device types:" + System.Environment.NewLine;
-                    foreach (ushort deviceTypeVersion in supportedDeviceTypes)
+                    foreach (ushort supportedDeviceType in supportedDeviceTypes)
                     {
-                        msg += "  0x" + deviceTypeVersion.ToString("x") + System.Environment.NewLine;
+                        msg += "  0x" + supportedDeviceType.ToString("x") + System.Environment.NewLine;
                     }
                 }
             }
