@@ -261,7 +261,7 @@ namespace Blt_Tof_Suite
 
                     if (par.StartsWith("-presentation2"))
                     {
-                        par = par.Substring("-presentation1".Length);
+                        par = par.Substring("-presentation2".Length);
                         JalveTia.WindowConfig windowConfig = new JalveTia.WindowConfig();
                         windowConfig.jalveTia = jalveTia_;
                         windowConfig.programMode = programMode_;
