@@ -70,8 +70,8 @@ namespace Blt_Tof_Suite
         Thread pingerThread_;
         Thread debugThread_;
         Ping pinger_ = new Ping();
-        IPAddress addrToPing0_;
-        IPAddress addrToPing2_;
+        IPAddress udpControlOutAddrToPing_;
+        IPAddress tcpDeviceAddrToPing_;
 
         bool connect_;
 
@@ -142,10 +142,10 @@ namespace Blt_Tof_Suite
 
             try
             {
-                Width = (double)Properties.Settings.Default.mainSize.Width;
-                Height = (double)Properties.Settings.Default.mainSize.Height;
-                Left = (double)Properties.Settings.Default.mainPos.X;
-                Top = (double)Properties.Settings.Default.mainPos.Y;
+                Width = Properties.Settings.Default.mainSize.Width;
+                Height = Properties.Settings.Default.mainSize.Height;
+                Left = Properties.Settings.Default.mainPos.X;
+                Top = Properties.Settings.Default.mainPos.Y;
 
                 itemMirror.IsChecked = Properties.Settings.Default.mirrorData;
                 itemMirror_Click(null, null);
@@ -261,7 +261,7 @@ namespace Blt_Tof_Suite
 
                     if (par.StartsWith("-presentation2"))
                     {
-                        par = par.Substring("-presentation1".Length);
+                        par = par.Substring("-presentation2".Length);
                         JalveTia.WindowConfig windowConfig = new JalveTia.WindowConfig();
                         windowConfig.jalveTia = jalveTia_;
                         windowConfig.programMode = programMode_;
@@ -1001,8 +1001,8 @@ namespace Blt_Tof_Suite
 
         private void pingerRunFunction()
         {
-            PingReply reply0 = null;
-            PingReply reply2 = null;
+            PingReply udpControlOutReply = null;
+            PingReply tcpDeviceReply = null;
             try
             {
                 while (true)
@@ -1010,12 +1010,12 @@ namespace Blt_Tof_Suite
                     System.Threading.Thread.Sleep(1000);
                     bool pingable = false;
 
-                    if (System.Net.IPAddress.None.Equals(addrToPing0_) == false)
+                    if (System.Net.IPAddress.None.Equals(udpControlOutAddrToPing_) == false)
                     {
                         try
                         {
-                            reply0 = pinger_.Send(addrToPing0_, 1000);
-                            if (reply0 != null && reply0.Status == IPStatus.Success)
+                            udpControlOutReply = pinger_.Send(udpControlOutAddrToPing_, 1000);
+                            if (udpControlOutReply != null && udpControlOutReply.Status == IPStatus.Success)
                             {
                                 pingable = true;
                             }
@@ -1026,10 +1026,9 @@ namespace Blt_Tof_Suite
                             // becomes unreachable
                         }
 
-                        bool pingable2 = pingable;
                         Dispatcher.Invoke(new Action(() =>
                         {
-                            if (pingable2 == true)
+                            if (pingable == true)
                             {
                                 tbUdpControlOutIpAddr.ToolTip = new System.Windows.Controls.ToolTip { Content = "Ping OK" };
                                 tbUdpControlOutIpAddr.Foreground = System.Windows.Media.Brushes.Green;
@@ -1052,12 +1051,12 @@ namespace Blt_Tof_Suite
                     }
 
                     pingable = false;
-                    if (System.Net.IPAddress.None.Equals(addrToPing2_) == false)
+                    if (System.Net.IPAddress.None.Equals(tcpDeviceAddrToPing_) == false)
                     {
                         try
                         {
-                            reply2 = pinger_.Send(addrToPing2_, 1000);
-                            if (reply2 != null && reply2.Status == IPStatus.Success)
+                            tcpDeviceReply = pinger_.Send(tcpDeviceAddrToPing_, 1000);
+                            if (tcpDeviceReply != null && tcpDeviceReply.Status == IPStatus.Success)
                             {
                                 pingable = true;
                             }
@@ -1182,7 +1181,7 @@ namespace Blt_Tof_Suite
                         else
                         {
                             // connectloop
-                            bool pingableOpenGl = true;
+                            bool waitForReconnect = true;
                             do
                             {
                                 Dispatcher.Invoke(new Action(() =>
@@ -1204,7 +1203,7 @@ namespace Blt_Tof_Suite
                                     {
                                         if (JalveTia.JalveTia.supportedDeviceTypesP100.Contains(deviceInfo.deviceType))
                                         {
-                                            pingableOpenGl = false;
+                                            waitForReconnect = false;
                                         }
                                         Dispatcher.Invoke(new Action(() =>
                                         {
@@ -1228,7 +1227,7 @@ namespace Blt_Tof_Suite
                                 }
                                 if (connect_)
                                 {
-                                    if (pingableOpenGl == false)
+                                    if (waitForReconnect == false)
                                     {
                                         Dispatcher.Invoke(new Action(() =>
                                         {
@@ -1334,7 +1333,7 @@ namespace Blt_Tof_Suite
                 this.deviceTypeToOpen_ = (DeviceType)Enum.Parse(typeof(DeviceType), (string)comboDeviceTypeToOpen.SelectedItem);
                 if ((int)this.deviceTypeToOpen_ != -1)
                 { // device type present
-                    comboDeviceTypeToOpen.SelectedItem = ((DeviceType)this.deviceTypeToOpen_).ToString();
+                    comboDeviceTypeToOpen.SelectedItem = this.deviceTypeToOpen_.ToString();
                 }
             }
 
@@ -1384,19 +1383,19 @@ namespace Blt_Tof_Suite
             if (tbUdpControlOutIpAddr.Text.Trim() == "")
             {
                 config_.udpControlOutIpAddr = null;
-                addrToPing0_ = IPAddress.None;
+                udpControlOutAddrToPing_ = IPAddress.None;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.White;
                 return;
             }
             try
             {
                 this.config_.udpControlOutIpAddr = IPAddress.Parse(tbUdpControlOutIpAddr.Text);
-                addrToPing0_ = config_.udpControlOutIpAddr;
+                udpControlOutAddrToPing_ = config_.udpControlOutIpAddr;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.White;
             }
             catch
             {
-                addrToPing0_ = IPAddress.None;
+                udpControlOutAddrToPing_ = IPAddress.None;
                 tbUdpControlOutIpAddr.Background = System.Windows.Media.Brushes.Orange;
             }
         }
@@ -1482,19 +1481,19 @@ namespace Blt_Tof_Suite
             if (tbTcpDeviceIpAddr.Text.Trim() == "")
             {
                 config_.tcpDeviceIpAddr = null;
-                addrToPing2_ = IPAddress.None;
+                tcpDeviceAddrToPing_ = IPAddress.None;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.White;
                 return;
             }
             try
             {
                 this.config_.tcpDeviceIpAddr = IPAddress.Parse(tbTcpDeviceIpAddr.Text);
-                addrToPing2_ = config_.tcpDeviceIpAddr;
+                tcpDeviceAddrToPing_ = config_.tcpDeviceIpAddr;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.White;
             }
             catch
             {
-                addrToPing2_ = IPAddress.None;
+                tcpDeviceAddrToPing_ = IPAddress.None;
                 tbTcpDeviceIpAddr.Background = System.Windows.Media.Brushes.Orange;
             }
         }
@@ -1850,9 +1849,9 @@ namespace Blt_Tof_Suite
                 {
                     msg += System.Environment.NewLine;
                     msg += "Supported device types:" + System.Environment.NewLine;
-                    foreach (ushort deviceTypeVersion in supportedDeviceTypes)
+                    foreach (ushort supportedDeviceType in supportedDeviceTypes)
                     {
-                        msg += "  0x" + deviceTypeVersion.ToString("x") + System.Environment.NewLine;
+                        msg += "  0x" + supportedDeviceType.ToString("x") + System.Environment.NewLine;
                     }
                 }
             }
@@ -1927,8 +1926,7 @@ namespace Blt_Tof_Suite
             if (count > 0)
             {
                 windowConfig.windowState = 5;
-                System.Drawing.Point pos2 = foundForm.Location;
-                windowConfig.windowPosX = pos2.X + 25;
+                windowConfig.windowPosX = foundForm.Location.X + 25;
                 windowConfig.windowPosY = foundForm.Location.Y + 25;
             }
 
@@ -2146,12 +2144,12 @@ namespace Blt_Tof_Suite
 
         private void itemMirror_Click(object sender, RoutedEventArgs e)
         {
-            jalveTia_.mirrorData = (bool)itemMirror.IsChecked;
+            jalveTia_.mirrorData = itemMirror.IsChecked;
         }
 
         private void itemRotate180_Click(object sender, RoutedEventArgs e)
         {
-            jalveTia_.rotate180Data = (bool)itemRotate180.IsChecked;
+            jalveTia_.rotate180Data = itemRotate180.IsChecked;
         }
 
         private void itemShowDownloader_Click(object sender, RoutedEventArgs e)
