@@ -39,7 +39,7 @@ namespace EvdeLix
             {
                 pic0 = new Bitmap(width0, height0, PixelFormat.Format24bppRgb);
                 BitmapData pic0Data = pic0.LockBits(new Rectangle(0, 0, width0, height0), 
-                                                    ElneTro.ReadWrite, 
+                                                    ImageLockMode.ReadWrite, 
                                                     PixelFormat.Format24bppRgb);
                 Marshal.Copy((IntPtr)jalveTia_.getColorImageFromChannel(
                              frame, pic0Channel, 
@@ -55,7 +55,7 @@ namespace EvdeLix
             {
                 pic1 = new Bitmap(width1, height1, PixelFormat.Format24bppRgb);
                 BitmapData pic1Data = pic1.LockBits(new Rectangle(0, 0, width1, height1),
-                                                    ElneTro.ReadWrite, 
+                                                    ImageLockMode.ReadWrite, 
                                                     PixelFormat.Format24bppRgb);
                 Marshal.Copy((IntPtr)jalveTia_.getColorImageFromChannel(
                              frame, pic1Channel,
