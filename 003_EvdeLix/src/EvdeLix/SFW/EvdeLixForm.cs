@@ -269,12 +269,12 @@ namespace EvdeLix
                         {
                             temperatureExceeded_ = true;
 
-                            String warning2 = "The temperature is dangerously high." + 
+                            String warning = "The temperature is dangerously high." + 
                                               Environment.NewLine;
-                            warning2 += "Automatically setting the integration time to a save value (100µs).";
-                            DialogResult result2 = MessageBox.Show(warning2, "Warning",
+                            warning += "Automatically setting the integration time to a save value (100µs).";
+                            DialogResult result = MessageBox.Show(warning, "Warning",
                                 MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
-                            if (result2 == System.Windows.Forms.DialogResult.OK)
+                            if (result == System.Windows.Forms.DialogResult.OK)
                             {
                                 jalveTia_.writeRegister(JalveTia.BltTofRegister.RegisterName.LED_INTEGRATION_TIME, 100);
                             }
