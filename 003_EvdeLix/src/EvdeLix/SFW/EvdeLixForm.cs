@@ -39,7 +39,7 @@ namespace EvdeLix
             {
                 pic0 = new Bitmap(width0, height0, PixelFormat.Format24bppRgb);
                 BitmapData pic0Data = pic0.LockBits(new Rectangle(0, 0, width0, height0), 
-                                                    ElneTro.ReadWrite, 
+                                                    ImageLockMode.ReadWrite, 
                                                     PixelFormat.Format24bppRgb);
                 Marshal.Copy((IntPtr)jalveTia_.getColorImageFromChannel(
                              frame, pic0Channel, 
@@ -55,7 +55,7 @@ namespace EvdeLix
             {
                 pic1 = new Bitmap(width1, height1, PixelFormat.Format24bppRgb);
                 BitmapData pic1Data = pic1.LockBits(new Rectangle(0, 0, width1, height1),
-                                                    ElneTro.ReadWrite, 
+                                                    ImageLockMode.ReadWrite, 
                                                     PixelFormat.Format24bppRgb);
                 Marshal.Copy((IntPtr)jalveTia_.getColorImageFromChannel(
                              frame, pic1Channel,
@@ -269,12 +269,12 @@ namespace EvdeLix
                         {
                             temperatureExceeded_ = true;
 
-                            String warning2 = "The temperature is dangerously high." + 
+                            String warning = "The temperature is dangerously high." + 
                                               Environment.NewLine;
-                            warning2 += "Automatically setting the integration time to a save value (100µs).";
-                            DialogResult result2 = MessageBox.Show(warning2, "Warning",
+                            warning += "Automatically setting the integration time to a save value (100µs).";
+                            DialogResult result = MessageBox.Show(warning, "Warning",
                                 MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
-                            if (result2 == System.Windows.Forms.DialogResult.OK)
+                            if (result == System.Windows.Forms.DialogResult.OK)
                             {
                                 jalveTia_.writeRegister(JalveTia.BltTofRegister.RegisterName.LED_INTEGRATION_TIME, 100);
                             }
