@@ -686,7 +686,7 @@ namespace FenvoNo
 
             headerData.Add((byte)header.protocolVersion);
             headerData.Add((byte)header.command);
-            headerData.Add((byte)header.subCommand);
+            headerData.Add(header.subCommand);
             headerData.Add((byte)header.errorCode);
             headerData.Add((byte)(header.flags >> 8));
             headerData.Add((byte)(header.flags));
@@ -694,11 +694,11 @@ namespace FenvoNo
             headerData.Add((byte)(header.length >> 16));
             headerData.Add((byte)(header.length >> 8));
             headerData.Add((byte)(header.length));
-            headerData.Add((byte)(header.headerData0));
-            headerData.Add((byte)(header.headerData1));
-            headerData.Add((byte)(header.headerData2));
-            headerData.Add((byte)(header.headerData3));
-            for (int i = 0; i < 42; i++) headerData.Add((byte)0);
+            headerData.Add(header.headerData0);
+            headerData.Add(header.headerData1);
+            headerData.Add(header.headerData2);
+            headerData.Add(header.headerData3);
+            for (int i = 0; i < 42; i++) headerData.Add(0);
             headerData.Add((byte)(header.dataCrc32 >> 24));
             headerData.Add((byte)(header.dataCrc32 >> 16));
             headerData.Add((byte)(header.dataCrc32 >> 8));
@@ -713,11 +713,11 @@ namespace FenvoNo
             result.Add((byte)(header.preamble >> 8));
             result.Add((byte)(header.preamble));
             foreach (byte tmpByte in headerData)
-                result.Add((byte)tmpByte);
+                result.Add(tmpByte);
             result.Add((byte)(header.headerCrc16 >> 8));
             result.Add((byte)(header.headerCrc16));
             foreach (byte tmpByte in task.byteStream)
-                result.Add((byte)tmpByte);
+                result.Add(tmpByte);
             return header;
         }
 
@@ -732,7 +732,7 @@ namespace FenvoNo
             index += 2;
             result.protocolVersion = (TcpProtocolVersion)buffer[index++];
             result.command = (Command)buffer[index++];
-            result.subCommand = (byte)buffer[index++];
+            result.subCommand = buffer[index++];
             result.errorCode = (ErrorCode)buffer[index++];
             result.flags = (UInt16)(buffer[index] << 8 | buffer[index + 1]);
             index += 2;
@@ -874,12 +874,12 @@ namespace FenvoNo
                                 header = buildHeaderV3(task.Value, out wbuffer);
 
                                 int max_packet_size = wbuffer.Count / 5 + 1000;
-                                tcpStream_.ReadTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpStream_.WriteTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.ReceiveTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.SendTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.Client.ReceiveTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.Client.SendTimeout = System.Convert.ToInt32(max_packet_size);
+                                tcpStream_.ReadTimeout = max_packet_size;
+                                tcpStream_.WriteTimeout = max_packet_size;
+                                tcpClient_.ReceiveTimeout = max_packet_size;
+                                tcpClient_.SendTimeout = max_packet_size;
+                                tcpClient_.Client.ReceiveTimeout = max_packet_size;
+                                tcpClient_.Client.SendTimeout = max_packet_size;
                                 tcpStream_.Write(wbuffer.ToArray(), 0, wbuffer.Count);
                                 for (int i = 1024; i <= wbuffer.Count; i += (wbuffer.Count / 10))
                                 {
@@ -888,8 +888,8 @@ namespace FenvoNo
                                 byte_read_length = 0;
                                 List<byte> rbufferFlex = new List<byte>();
                                 int episode_count = 0;
-                                rbufferFlex.Add((byte)(0));
-                                rbufferFlex.Add((byte)(0));
+                                rbufferFlex.Add(0);
+                                rbufferFlex.Add(0);
                                 while (tcpClient_.Connected &&
                                       ((rbufferFlex[0] != PREAMBLE_0) || (rbufferFlex[1] != PREAMBLE_1)))
                                 {
@@ -951,14 +951,14 @@ namespace FenvoNo
                                             {
 
                                                 taskResult.errorCode = ErrorCode.ResponseHeaderCrcErr;
-                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + ((ErrorCode)taskResult.errorCode).ToString(), null);
+                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + taskResult.errorCode.ToString(), null);
                                                 if (task.Value.responseArrived != null) task.Value.responseArrived.Invoke(taskResult);
                                                 task = null;
                                             }
                                             else if (header.errorCode != ErrorCode.Ok)
                                             {
                                                 taskResult.errorCode = header.errorCode;
-                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + ((ErrorCode)taskResult.errorCode).ToString(), null);
+                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + taskResult.errorCode.ToString(), null);
                                                 if (task.Value.responseArrived != null) task.Value.responseArrived.Invoke(taskResult);
                                                 task = null;
                                             }
@@ -996,7 +996,7 @@ namespace FenvoNo
                                                         if (header.dataCrc32 != crc32)
                                                         {
                                                             taskResult.errorCode = ErrorCode.ResponseDataCrcErr;
-                                                            if (InfoEvent != null) InfoEvent("Failed: " + task.Value.cmd + " (" + ((ErrorCode)taskResult.errorCode).ToString() + ")", null);
+                                                            if (InfoEvent != null) InfoEvent("Failed: " + task.Value.cmd + " (" + taskResult.errorCode.ToString() + ")", null);
                                                             if (task.Value.responseArrived != null) task.Value.responseArrived.Invoke(taskResult);
                                                             task = null;
                                                             break;
