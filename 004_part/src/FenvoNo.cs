@@ -356,16 +356,14 @@ namespace FenvoNo
             {
                 if (tasks_.Count >= TASKS_QUEUE_LENGTH_MAX)
                 {
-                    registers = null;
                     return ErrorCode.ResponseTimeOut;
                 }
                 tasks_.Enqueue(task);
             }
 
             //Wait for response with timeout of 1.5 seconds
-            DateTime now = DateTime.Now;
-            long dt = now.AddSeconds(1.500).Ticks;
-            while (DateTime.Now.Ticks < dt)
+            long deadline = DateTime.Now.AddSeconds(1.500).Ticks;
+            while (DateTime.Now.Ticks < deadline)
             {
                 Thread.Sleep(1);
                 lock (taskResults_)
@@ -380,8 +378,7 @@ namespace FenvoNo
                         else
                         {
                             //discard the old ones
-                            DateTime dtRec = taskResult.timeReceived.AddSeconds(1.500);
-                            if (dtRec.Ticks > DateTime.Now.Ticks)
+                            if (taskResult.timeReceived.AddSeconds(1.500).Ticks > DateTime.Now.Ticks)
                                 taskResults_.Enqueue(taskResult);
                         }
                     }
@@ -420,9 +417,8 @@ namespace FenvoNo
             }
 
             //Wait for response with timeout of 1.5 seconds
-            DateTime now = DateTime.Now;
-            long dt = now.AddSeconds(1.500).Ticks;
-            while (DateTime.Now.Ticks < dt)
+            long deadline = DateTime.Now.AddSeconds(1.500).Ticks;
+            while (DateTime.Now.Ticks < deadline)
             {
                 Thread.Sleep(1);
                 lock (taskResults_)
@@ -439,8 +435,7 @@ namespace FenvoNo
                         else
                         {
                             //discard the old ones
-                            DateTime dtRec = taskResult.timeReceived.AddSeconds(1.500);
-                            if (dtRec.Ticks > DateTime.Now.Ticks)
+                            if (taskResult.timeReceived.AddSeconds(1.500).Ticks > DateTime.Now.Ticks)
                                 taskResults_.Enqueue(taskResult);
                         }
                     }
@@ -788,8 +783,7 @@ namespace FenvoNo
                 {
                     if (connectionTimeout >= 0)
                     {
-                        DateTime dtt = DateTime.Now;
-                        if (dtt.AddSeconds(-connectionTimeout).Ticks > ticTimeout)
+                        if (DateTime.Now.AddSeconds(-connectionTimeout).Ticks > ticTimeout)
                         {
                             if (connected)
                             {
@@ -800,8 +794,7 @@ namespace FenvoNo
                     //Send alive message
                     if (aliveMsgInterval > 0 && connected)
                     {
-                        DateTime dt = DateTime.Now;
-                        if (dt.AddSeconds(-aliveMsgInterval).Ticks > ticAlive)
+                        if (DateTime.Now.AddSeconds(-aliveMsgInterval).Ticks > ticAlive)
                         {
                             sendAliveMessage(null);
                         }
@@ -885,7 +878,6 @@ namespace FenvoNo
                                 {
                                     Thread.Sleep(500);
                                 }
-                                byte_read_length = 0;
                                 List<byte> rbufferFlex = new List<byte>();
                                 int episode_count = 0;
                                 rbufferFlex.Add(0);
@@ -965,7 +957,6 @@ namespace FenvoNo
                                             //Read response
                                             else
                                             {
-                                                data_ReceivedByte = new byte[0];
                                                 if (header.length > 0)
                                                 {
                                                     //Read the payload in chunks so memory grows only with the data actually received
