@@ -866,20 +866,20 @@ namespace FenvoNo
                                 TcpHeaderV3 header;
                                 header = buildHeaderV3(task.Value, out wbuffer);
 
-                                int max_packet_size = wbuffer.Count / 5 + 1000;
-                                tcpStream_.ReadTimeout = max_packet_size;
-                                tcpStream_.WriteTimeout = max_packet_size;
-                                tcpClient_.ReceiveTimeout = max_packet_size;
-                                tcpClient_.SendTimeout = max_packet_size;
-                                tcpClient_.Client.ReceiveTimeout = max_packet_size;
-                                tcpClient_.Client.SendTimeout = max_packet_size;
+                                int timeout = wbuffer.Count / 5 + 1000;
+                                tcpStream_.ReadTimeout = timeout;
+                                tcpStream_.WriteTimeout = timeout;
+                                tcpClient_.ReceiveTimeout = timeout;
+                                tcpClient_.SendTimeout = timeout;
+                                tcpClient_.Client.ReceiveTimeout = timeout;
+                                tcpClient_.Client.SendTimeout = timeout;
                                 tcpStream_.Write(wbuffer.ToArray(), 0, wbuffer.Count);
                                 for (int i = 1024; i <= wbuffer.Count; i += (wbuffer.Count / 10))
                                 {
                                     Thread.Sleep(500);
                                 }
                                 List<byte> rbufferFlex = new List<byte>();
-                                int episode_count = 0;
+                                int empty_read_count = 0;
                                 rbufferFlex.Add(0);
                                 rbufferFlex.Add(0);
                                 while (tcpClient_.Connected &&
@@ -890,8 +890,8 @@ namespace FenvoNo
                                     int res = tcpStream_.ReadByte();
                                     if (res == -1)
                                     {
-                                        episode_count += 1;
-                                        if (episode_count > 200)
+                                        empty_read_count += 1;
+                                        if (empty_read_count > 200)
                                         {
                                             throw new System.IO.IOException("Timeout: nothing to read");
                                         }
