@@ -819,15 +819,15 @@ namespace FenvoNo
             {
                 throw new IndexOutOfRangeException("Index out of bounds: " + index + "(" + description + " has " + masks_.Length + " values)");
             }
-            ulong i = masks_[index];
+            ulong mask = masks_[index];
             uint bits = 0;
-            while (i != 0)
+            while (mask != 0)
             {
-                if ((i & 0x01) > 0)
+                if ((mask & 0x01) > 0)
                 {
                     bits++;
                 }
-                i >>= 1;
+                mask >>= 1;
             }
             return bits;
         }
@@ -843,14 +843,14 @@ namespace FenvoNo
             {
                 throw new IndexOutOfRangeException("Index out of bounds: " + index + "(" + description + " has " + masks_.Length + " values)");
             }
-            ulong factor = masks_[index] >> getShift(index);
+            ulong mask = masks_[index] >> getShift(index);
             if (!this.signed_[index])
             {
-                return factor * this.factors_[index];
+                return mask * this.factors_[index];
             }
             else
             {
-                return (factor >> 1) * this.factors_[index];
+                return (mask >> 1) * this.factors_[index];
             }
         }
 
@@ -871,8 +871,8 @@ namespace FenvoNo
             }
             else
             {
-                ulong factor = masks_[index] >> getShift(index);
-                return ((factor >> 1) + 1) * -this.factors_[index];
+                ulong mask = masks_[index] >> getShift(index);
+                return ((mask >> 1) + 1) * -this.factors_[index];
             }
         }
         #endregion Getters
