@@ -1,4 +1,3 @@
-using Math = System.Math;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -998,8 +997,7 @@ namespace FenvoNo
             {
                 throw new IndexOutOfRangeException("Index out of bounds: " + index + "(" + description + " has " + masks_.Length + " values)");
             }
-            ulong temp = valueRaw_ & masks_[index];
-            return temp >> getShift(index);
+            return (valueRaw_ & masks_[index]) >> getShift(index);
         }
         #endregion Setters and Getters
 
