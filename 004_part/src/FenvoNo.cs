@@ -356,16 +356,14 @@ namespace FenvoNo
             {
                 if (tasks_.Count >= TASKS_QUEUE_LENGTH_MAX)
                 {
-                    registers = null;
                     return ErrorCode.ResponseTimeOut;
                 }
                 tasks_.Enqueue(task);
             }
 
             //Wait for response with timeout of 1.5 seconds
-            DateTime now = DateTime.Now;
-            long dt = now.AddSeconds(1.500).Ticks;
-            while (DateTime.Now.Ticks < dt)
+            long deadline = DateTime.Now.AddSeconds(1.500).Ticks;
+            while (DateTime.Now.Ticks < deadline)
             {
                 Thread.Sleep(1);
                 lock (taskResults_)
@@ -380,8 +378,7 @@ namespace FenvoNo
                         else
                         {
                             //discard the old ones
-                            DateTime dtRec = taskResult.timeReceived.AddSeconds(1.500);
-                            if (dtRec.Ticks > DateTime.Now.Ticks)
+                            if (taskResult.timeReceived.AddSeconds(1.500).Ticks > DateTime.Now.Ticks)
                                 taskResults_.Enqueue(taskResult);
                         }
                     }
@@ -420,9 +417,8 @@ namespace FenvoNo
             }
 
             //Wait for response with timeout of 1.5 seconds
-            DateTime now = DateTime.Now;
-            long dt = now.AddSeconds(1.500).Ticks;
-            while (DateTime.Now.Ticks < dt)
+            long deadline = DateTime.Now.AddSeconds(1.500).Ticks;
+            while (DateTime.Now.Ticks < deadline)
             {
                 Thread.Sleep(1);
                 lock (taskResults_)
@@ -439,8 +435,7 @@ namespace FenvoNo
                         else
                         {
                             //discard the old ones
-                            DateTime dtRec = taskResult.timeReceived.AddSeconds(1.500);
-                            if (dtRec.Ticks > DateTime.Now.Ticks)
+                            if (taskResult.timeReceived.AddSeconds(1.500).Ticks > DateTime.Now.Ticks)
                                 taskResults_.Enqueue(taskResult);
                         }
                     }
@@ -686,7 +681,7 @@ namespace FenvoNo
 
             headerData.Add((byte)header.protocolVersion);
             headerData.Add((byte)header.command);
-            headerData.Add((byte)header.subCommand);
+            headerData.Add(header.subCommand);
             headerData.Add((byte)header.errorCode);
             headerData.Add((byte)(header.flags >> 8));
             headerData.Add((byte)(header.flags));
@@ -694,11 +689,11 @@ namespace FenvoNo
             headerData.Add((byte)(header.length >> 16));
             headerData.Add((byte)(header.length >> 8));
             headerData.Add((byte)(header.length));
-            headerData.Add((byte)(header.headerData0));
-            headerData.Add((byte)(header.headerData1));
-            headerData.Add((byte)(header.headerData2));
-            headerData.Add((byte)(header.headerData3));
-            for (int i = 0; i < 42; i++) headerData.Add((byte)0);
+            headerData.Add(header.headerData0);
+            headerData.Add(header.headerData1);
+            headerData.Add(header.headerData2);
+            headerData.Add(header.headerData3);
+            for (int i = 0; i < 42; i++) headerData.Add(0);
             headerData.Add((byte)(header.dataCrc32 >> 24));
             headerData.Add((byte)(header.dataCrc32 >> 16));
             headerData.Add((byte)(header.dataCrc32 >> 8));
@@ -713,11 +708,11 @@ namespace FenvoNo
             result.Add((byte)(header.preamble >> 8));
             result.Add((byte)(header.preamble));
             foreach (byte tmpByte in headerData)
-                result.Add((byte)tmpByte);
+                result.Add(tmpByte);
             result.Add((byte)(header.headerCrc16 >> 8));
             result.Add((byte)(header.headerCrc16));
             foreach (byte tmpByte in task.byteStream)
-                result.Add((byte)tmpByte);
+                result.Add(tmpByte);
             return header;
         }
 
@@ -732,7 +727,7 @@ namespace FenvoNo
             index += 2;
             result.protocolVersion = (TcpProtocolVersion)buffer[index++];
             result.command = (Command)buffer[index++];
-            result.subCommand = (byte)buffer[index++];
+            result.subCommand = buffer[index++];
             result.errorCode = (ErrorCode)buffer[index++];
             result.flags = (UInt16)(buffer[index] << 8 | buffer[index + 1]);
             index += 2;
@@ -788,8 +783,7 @@ namespace FenvoNo
                 {
                     if (connectionTimeout >= 0)
                     {
-                        DateTime dtt = DateTime.Now;
-                        if (dtt.AddSeconds(-connectionTimeout).Ticks > ticTimeout)
+                        if (DateTime.Now.AddSeconds(-connectionTimeout).Ticks > ticTimeout)
                         {
                             if (connected)
                             {
@@ -800,8 +794,7 @@ namespace FenvoNo
                     //Send alive message
                     if (aliveMsgInterval > 0 && connected)
                     {
-                        DateTime dt = DateTime.Now;
-                        if (dt.AddSeconds(-aliveMsgInterval).Ticks > ticAlive)
+                        if (DateTime.Now.AddSeconds(-aliveMsgInterval).Ticks > ticAlive)
                         {
                             sendAliveMessage(null);
                         }
@@ -873,23 +866,22 @@ namespace FenvoNo
                                 TcpHeaderV3 header;
                                 header = buildHeaderV3(task.Value, out wbuffer);
 
-                                int max_packet_size = wbuffer.Count / 5 + 1000;
-                                tcpStream_.ReadTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpStream_.WriteTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.ReceiveTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.SendTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.Client.ReceiveTimeout = System.Convert.ToInt32(max_packet_size);
-                                tcpClient_.Client.SendTimeout = System.Convert.ToInt32(max_packet_size);
+                                int timeout = wbuffer.Count / 5 + 1000;
+                                tcpStream_.ReadTimeout = timeout;
+                                tcpStream_.WriteTimeout = timeout;
+                                tcpClient_.ReceiveTimeout = timeout;
+                                tcpClient_.SendTimeout = timeout;
+                                tcpClient_.Client.ReceiveTimeout = timeout;
+                                tcpClient_.Client.SendTimeout = timeout;
                                 tcpStream_.Write(wbuffer.ToArray(), 0, wbuffer.Count);
                                 for (int i = 1024; i <= wbuffer.Count; i += (wbuffer.Count / 10))
                                 {
                                     Thread.Sleep(500);
                                 }
-                                byte_read_length = 0;
                                 List<byte> rbufferFlex = new List<byte>();
-                                int episode_count = 0;
-                                rbufferFlex.Add((byte)(0));
-                                rbufferFlex.Add((byte)(0));
+                                int empty_read_count = 0;
+                                rbufferFlex.Add(0);
+                                rbufferFlex.Add(0);
                                 while (tcpClient_.Connected &&
                                       ((rbufferFlex[0] != PREAMBLE_0) || (rbufferFlex[1] != PREAMBLE_1)))
                                 {
@@ -898,8 +890,8 @@ namespace FenvoNo
                                     int res = tcpStream_.ReadByte();
                                     if (res == -1)
                                     {
-                                        episode_count += 1;
-                                        if (episode_count > 200)
+                                        empty_read_count += 1;
+                                        if (empty_read_count > 200)
                                         {
                                             throw new System.IO.IOException("Timeout: nothing to read");
                                         }
@@ -951,21 +943,20 @@ namespace FenvoNo
                                             {
 
                                                 taskResult.errorCode = ErrorCode.ResponseHeaderCrcErr;
-                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + ((ErrorCode)taskResult.errorCode).ToString(), null);
+                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + taskResult.errorCode.ToString(), null);
                                                 if (task.Value.responseArrived != null) task.Value.responseArrived.Invoke(taskResult);
                                                 task = null;
                                             }
                                             else if (header.errorCode != ErrorCode.Ok)
                                             {
                                                 taskResult.errorCode = header.errorCode;
-                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + ((ErrorCode)taskResult.errorCode).ToString(), null);
+                                                if (InfoEvent != null) InfoEvent("Failed " + task.Value.cmd + ": " + taskResult.errorCode.ToString(), null);
                                                 if (task.Value.responseArrived != null) task.Value.responseArrived.Invoke(taskResult);
                                                 task = null;
                                             }
                                             //Read response
                                             else
                                             {
-                                                data_ReceivedByte = new byte[0];
                                                 if (header.length > 0)
                                                 {
                                                     //Read the payload in chunks so memory grows only with the data actually received
@@ -996,7 +987,7 @@ namespace FenvoNo
                                                         if (header.dataCrc32 != crc32)
                                                         {
                                                             taskResult.errorCode = ErrorCode.ResponseDataCrcErr;
-                                                            if (InfoEvent != null) InfoEvent("Failed: " + task.Value.cmd + " (" + ((ErrorCode)taskResult.errorCode).ToString() + ")", null);
+                                                            if (InfoEvent != null) InfoEvent("Failed: " + task.Value.cmd + " (" + taskResult.errorCode.ToString() + ")", null);
                                                             if (task.Value.responseArrived != null) task.Value.responseArrived.Invoke(taskResult);
                                                             task = null;
                                                             break;
