@@ -27,7 +27,7 @@ namespace GarleDex
     {
         //ElneTro and aux api for management
         ElneTro elneTro_;
-        FenvoNo elneTroTemp_;
+        FenvoNo fenvoNo_;
 
         //a list containing the currently open forms (windows forms for visualization and shit)
         List<System.Windows.Forms.Form> forms_;
@@ -78,9 +78,9 @@ namespace GarleDex
             elneTro_ = new ElneTro();
             elneTro_.InfoEvent += new ElneTro.InfoEventHandler(dataInterfaceErrorOccured);
 
-            elneTroTemp_ = new FenvoNo();
-            elneTroTemp_.InfoEvent += new FenvoNo.InfoEventHandler(controlInterfaceInfoEvent);
-            elneTroTemp_.connectionMode = FenvoNo.ConnectionMode.Tcp;
+            fenvoNo_ = new FenvoNo();
+            fenvoNo_.InfoEvent += new FenvoNo.InfoEventHandler(controlInterfaceInfoEvent);
+            fenvoNo_.connectionMode = FenvoNo.ConnectionMode.Tcp;
 
             //fill in the connection modes into the combo box
             foreach (String connectionMode in Enum.GetNames(typeof(ElneTro.ConnectionMode)))
@@ -408,8 +408,8 @@ namespace GarleDex
         {
             try
             {
-                elneTroTemp_.ipAddr = IPAddress.Parse(tbControlIpAddr.Text);
-                addrToPing_ = elneTroTemp_.ipAddr;
+                fenvoNo_.ipAddr = IPAddress.Parse(tbControlIpAddr.Text);
+                addrToPing_ = fenvoNo_.ipAddr;
                 //update settings
                 GarleDex.Properties.Settings.Default.controlIpAddr = tbControlIpAddr.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -431,7 +431,7 @@ namespace GarleDex
         {
             try
             {
-                elneTroTemp_.port = Convert.ToInt32(tbControlPort.Text);
+                fenvoNo_.port = Convert.ToInt32(tbControlPort.Text);
                 //update settings
                 GarleDex.Properties.Settings.Default.controlPort = tbControlPort.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -453,7 +453,7 @@ namespace GarleDex
         {
             try
             {
-                elneTroTemp_.connectionTimeout = (double)Convert.ToInt32(tbControlConnectionTimeout.Text);
+                fenvoNo_.connectionTimeout = (double)Convert.ToInt32(tbControlConnectionTimeout.Text);
                 //update settings
                 GarleDex.Properties.Settings.Default.controlConnectionTimeout = tbControlConnectionTimeout.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -475,7 +475,7 @@ namespace GarleDex
         {
             try
             {
-                elneTroTemp_.aliveMsgInterval = (double)Convert.ToInt32(tbControlAliveMsgInterval.Text);
+                fenvoNo_.aliveMsgInterval = (double)Convert.ToInt32(tbControlAliveMsgInterval.Text);
                 //update settings
                 GarleDex.Properties.Settings.Default.controlAliveMsgInterval = tbControlAliveMsgInterval.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -497,7 +497,7 @@ namespace GarleDex
         {
             try
             {
-                elneTroTemp_.nofTriesPerTask = Convert.ToUInt32(tbControlNofTriesPerTask.Text);
+                fenvoNo_.nofTriesPerTask = Convert.ToUInt32(tbControlNofTriesPerTask.Text);
                 //update settings
                 GarleDex.Properties.Settings.Default.controlNofTriesPerTask = tbControlNofTriesPerTask.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -519,7 +519,7 @@ namespace GarleDex
         {
             try
             {
-                elneTroTemp_.crcMode = (FenvoNo.CrcMode)Enum.Parse(typeof(FenvoNo.CrcMode), comboControlCrcMode.SelectedItem.ToString());
+                fenvoNo_.crcMode = (FenvoNo.CrcMode)Enum.Parse(typeof(FenvoNo.CrcMode), comboControlCrcMode.SelectedItem.ToString());
                 //update settings
                 GarleDex.Properties.Settings.Default.controlCrcMode = comboControlCrcMode.SelectedIndex;
                 GarleDex.Properties.Settings.Default.Save();
@@ -564,7 +564,7 @@ namespace GarleDex
 
             //cloe the connections- just to be sure
             elneTro_.disconnect();
-            elneTroTemp_.close();
+            fenvoNo_.close();
         }
 
         /// <summary>
@@ -695,7 +695,7 @@ namespace GarleDex
         private void itemShowVisualizer_Click(object sender, RoutedEventArgs e)
         {
             //crate new visualizer form (windows forms, not wpf)
-            Form f = new EvdeLix.EvdeLixForm(elneTro_, elneTroTemp_);
+            Form f = new EvdeLix.EvdeLixForm(elneTro_, fenvoNo_);
             //store in list of forms
             this.forms_.Add(f);
             //set event that removes it if it is closed
@@ -721,7 +721,7 @@ namespace GarleDex
                 }
             }
             //create form
-            Form f2 = new LorvedorTofModel3dForm(elneTro_, elneTroTemp_);
+            Form f2 = new LorvedorTofModel3dForm(elneTro_, fenvoNo_);
             //store in local list
             forms_.Add(f2);
 
