@@ -453,7 +453,7 @@ namespace GarleDex
         {
             try
             {
-                fenvoNo_.connectionTimeout = (double)Convert.ToInt32(tbControlConnectionTimeout.Text);
+                fenvoNo_.connectionTimeout = Convert.ToInt32(tbControlConnectionTimeout.Text);
                 //update settings
                 GarleDex.Properties.Settings.Default.controlConnectionTimeout = tbControlConnectionTimeout.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -475,7 +475,7 @@ namespace GarleDex
         {
             try
             {
-                fenvoNo_.aliveMsgInterval = (double)Convert.ToInt32(tbControlAliveMsgInterval.Text);
+                fenvoNo_.aliveMsgInterval = Convert.ToInt32(tbControlAliveMsgInterval.Text);
                 //update settings
                 GarleDex.Properties.Settings.Default.controlAliveMsgInterval = tbControlAliveMsgInterval.Text;
                 GarleDex.Properties.Settings.Default.Save();
@@ -603,10 +603,10 @@ namespace GarleDex
         void garleDex_Loaded(object sender, RoutedEventArgs e)
         {
             //load prev size and position from settings
-            this.Width = (double)GarleDex.Properties.Settings.Default.mainSize.Width;
-            this.Height = (double)GarleDex.Properties.Settings.Default.mainSize.Height;
-            this.Left = (double)GarleDex.Properties.Settings.Default.mainPos.X;
-            this.Top = (double)GarleDex.Properties.Settings.Default.mainPos.Y;
+            this.Width = GarleDex.Properties.Settings.Default.mainSize.Width;
+            this.Height = GarleDex.Properties.Settings.Default.mainSize.Height;
+            this.Left = GarleDex.Properties.Settings.Default.mainPos.X;
+            this.Top = GarleDex.Properties.Settings.Default.mainPos.Y;
         }
 
         /// <summary>
