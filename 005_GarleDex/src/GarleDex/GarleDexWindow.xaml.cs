@@ -177,8 +177,7 @@ namespace GarleDex
             //try to load the Lorvedor ToF Api assembly to determine the version number
             try
             {
-                System.Reflection.Assembly fromFileAssembly = typeof(ElneTro).Assembly;
-                Title = Title + " V" + fromFileAssembly.GetName().Version.ToString(3);
+                Title = Title + " V" + typeof(ElneTro).Assembly.GetName().Version.ToString(3);
             }
             catch
             {
