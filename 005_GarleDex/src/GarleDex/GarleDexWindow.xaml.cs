@@ -148,7 +148,7 @@ namespace GarleDex
             foreach (String crcMode in Enum.GetNames(typeof(FenvoNo.CrcMode)))
                 comboControlCrcMode.Items.Add(crcMode);
             //set the CRC mode to slowest, most stable
-            comboControlCrcMode.SelectedIndex = 1;
+            comboControlCrcMode.SelectedIndex = (int)FenvoNo.CrcMode.Crc32;
             //hide from user
             comboControlCrcMode.Visibility = System.Windows.Visibility.Hidden;
             lbControlCrcMode.Visibility = System.Windows.Visibility.Hidden;
