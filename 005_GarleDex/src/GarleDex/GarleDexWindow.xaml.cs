@@ -720,17 +720,17 @@ namespace GarleDex
                 }
             }
             //create form
-            Form f2 = new LorvedorTofModel3dForm(elneTro_, fenvoNo_);
+            Form model3dForm = new LorvedorTofModel3dForm(elneTro_, fenvoNo_);
             //store in local list
-            forms_.Add(f2);
+            forms_.Add(model3dForm);
 
             //seth the closing events
-            f2.FormClosed += new System.Windows.Forms.FormClosedEventHandler(formClosed);
+            model3dForm.FormClosed += new System.Windows.Forms.FormClosedEventHandler(formClosed);
 
             //show form
-            f2.Show();
+            model3dForm.Show();
             //bring to front
-            f2.Activate();
+            model3dForm.Activate();
         }
 
 
